@@ -94,5 +94,24 @@ namespace Selretor.Framework
 			End,
 			Close,
 		};
+
+		//文件状态：已被工作线程取走处理
+		public enum EnumStatus
+		{
+			e_comprocessing = 9,
+		};
+
+		//签名方式
+		public enum EnumSignType
+		{
+			CFCA_TRUE_SIGN = 1,
+			CERTCOM_TRUE_SIGN = 2,
+		};
+
+		//加解密返回值
+		public enum EnumEncryptRetVal
+		{
+			AGTRET_EFFECTIVE = 0,
+		};
 	}
 }

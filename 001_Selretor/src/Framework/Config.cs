@@ -1499,7 +1499,7 @@ namespace Selretor.Framework
 					if ( ph.SendDir == null )
 					{
 						string sendEnv = null;
-						ph.GetSendEnv(ref sendEnv);
+						ph.GetSendEnv(out sendEnv);
 					}
 					// Each rejection restores oldString, so after the warning the equality check
 					// below returns without changing anything.
@@ -1553,6 +1553,9 @@ namespace Selretor.Framework
 		/// </summary>
 		private void cmbSubChoose_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
+			// 删除选中的子目录时选择被清空
+			if ( cmbSubChoose.SelectedItem == null )
+				return;
 			// Delete becomes available once a subfolder is chosen.
 			this.btSubDel.Enabled = true;
 

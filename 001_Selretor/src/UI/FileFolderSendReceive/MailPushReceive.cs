@@ -976,17 +976,17 @@ namespace Selretor.UI.FileFolderSendReceive
 			// and Close leave both disabled.
 			this.tbStop.Enabled = false;
 
-			if(this.Status == CommonFunc.ServiceStatus.Init)
+			if(this.Status == CommonFunc.ServiceStatus.Spare)
 			{
 				this.SystemStatus = StrSpaceStatus;
 				this.tbAdd.Enabled = true;
 			}
-			if(this.Status == CommonFunc.ServiceStatus.Start)
+			if(this.Status == CommonFunc.ServiceStatus.Busy)
 			{
 				this.SystemStatus =this.StrRunSataus;
 				this.tbStop.Enabled = true;
 			}
-			if(this.Status == CommonFunc.ServiceStatus.Stopped)
+			if(this.Status == CommonFunc.ServiceStatus.Stop)
 			{
 				this.SystemStatus = this.StrStopStatus;
 				this.tbAdd.Enabled = true;
@@ -1032,7 +1032,7 @@ namespace Selretor.UI.FileFolderSendReceive
 
 
 			//获取启动时的系统配置信息
-			RetValue = ph.GetReceiveEnv( ref errMsg );
+			RetValue = ph.GetReceiveEnv( out errMsg );
 			if(RetValue == CommonFunc.RetWrong)
 			{
 				MessageBox.Show(errMsg + "请重新配置系统参数！");
@@ -1120,7 +1120,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				// Reached only when no probe succeeded. The status is set to Stopped here, yet the
 				// method still returns RetRight.
 				this.statusBarPanel1.Text = StrStartOverTime;
-				base.Status = CommonFunc.ServiceStatus.Stopped;
+				base.Status = CommonFunc.ServiceStatus.Stop;
 				base.SetStatus();
 				this.ServiceStartProcess.Visible = false;
 				return CommonFunc.RetRight;
@@ -1275,7 +1275,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				if(ph.DecryptType == 1)
 				{
 					string tempDecryptStr = string.Empty;
-					RetValue = Selretor.Framework.Encrypt.UserDecrypt( message.dxp_data,ref tempDecryptStr);
+					RetValue = Selretor.Framework.Encrypt.UserDecrypt( message.dxp_data,out tempDecryptStr);
 					if(RetValue == 0)
 					{
 						message.dxp_data = tempDecryptStr.Replace("\n","\r\n");
@@ -1604,7 +1604,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			{
 				this.EndService();
 				lbstatuspic.ImageIndex=CaxStopImageIndex;
-				base.Status = CommonFunc.ServiceStatus.Stopped;
+				base.Status = CommonFunc.ServiceStatus.Stop;
 				base.SetStatus();
 				this.statusBarPanel1.Text = this.StrServerNotStart;
 				this.ReceiveLog.Log(SysPos.receive,this.StrServerNotStart + " 错误信息：" + exp.Message,"-4101");
@@ -1623,7 +1623,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			catch
 			{
 				lbstatuspic.ImageIndex=CaxStopImageIndex;
-				base.Status = CommonFunc.ServiceStatus.Stopped;
+				base.Status = CommonFunc.ServiceStatus.Stop;
 				base.SetStatus();
 				this.statusBarPanel1.Text = this.StrStartErro;
 				this.ReceiveLog.Log(SysPos.receive, this.StrStartErro,"-4102");
@@ -1649,7 +1649,7 @@ namespace Selretor.UI.FileFolderSendReceive
 						//注册错误关闭服务
 						this.EndService();
 						lbstatuspic.ImageIndex=CaxStopImageIndex;
-						base.Status = CommonFunc.ServiceStatus.Stopped;
+						base.Status = CommonFunc.ServiceStatus.Stop;
 						base.SetStatus();
 						this.statusBarPanel1.Text = this.StrStartFailReg;
 						this.ReceiveLog.Log(SysPos.receive, this.StrStartFailReg,"-4103"); 
@@ -1770,7 +1770,7 @@ namespace Selretor.UI.FileFolderSendReceive
 		{
 			int restartCount=0;
 			//如果有操作则停止操作，否则匹配轮询
-			if(base.Status==CommonFunc.ServiceStatus.Start)
+			if(base.Status==CommonFunc.ServiceStatus.Busy)
 			{
 				// Each tick makes up to Tomcat_MaxReStarCount restart attempts, testing again
 				// right after each start with no wait between them.
@@ -2101,7 +2101,7 @@ namespace Selretor.UI.FileFolderSendReceive
 					try 
 					{
 						RetValue = 0;
-						RetValue=SpSecureAPI.SignData(verifySignString, ref SignData);
+						RetValue=SpSecureAPI.SignData(verifySignString, out SignData);
 						if(RetValue == 0)
 						{
 							//对获取的字符串进行进一步处理
@@ -2256,7 +2256,7 @@ namespace Selretor.UI.FileFolderSendReceive
 					try 
 					{
 						// Signs the comma-joined name string as it stands, not the split array.
-						RetValue=SpSecureAPI.SignData(fileNames, ref SignData);
+						RetValue=SpSecureAPI.SignData(fileNames, out SignData);
 						if(RetValue == 0)
 						{
 							//对获取的字符串进行进一步处理

@@ -113,13 +113,13 @@ namespace Selretor.UI.FileFolderSendReceive
 
 		private int InitEnv()
 		{
-			if (base.ph.MachineType == (int)CommonFunc.EnumMachineType.solaris)
+			if (base.ph.MachineType == (int)ConfigInfo.EnumMachineType.EncryptMachine)
 			{
-				Tool = Factory.Create((int)CommonFunc.EnumMachineType.solaris);
+				Tool = Factory.Create((int)ConfigInfo.EnumMachineType.EncryptMachine);
 			}
 			else
 			{
-				Tool = Factory.Create((int)CommonFunc.EnumMachineType.winNT);
+				Tool = Factory.Create((int)ConfigInfo.EnumMachineType.IcCard);
 			}
 
 			SendLog = new Logger(base.ph.LogDir,base.ThisType);
@@ -218,27 +218,27 @@ namespace Selretor.UI.FileFolderSendReceive
 		{
 			tbAdd.Enabled = false;
 			tbStop.Enabled = false;
-			if (base.Status == CommonFunc.ServiceStatus.NONERUN)
+			if (base.Status == CommonFunc.ServiceStatus.Spare)
 			{	
 				SystemStatus = StrSpaceStatus;
 				tbAdd.Enabled = true;		
 			}
-			if (base.Status == CommonFunc.ServiceStatus.RUNNING)
+			if (base.Status == CommonFunc.ServiceStatus.Busy)
 			{				
 				SystemStatus = StrRunSataus;
 				tbStop.Enabled = true;
 			}
-			if (base.Status == CommonFunc.ServiceStatus.STOP)
+			if (base.Status == CommonFunc.ServiceStatus.Stop)
 			{
 				SystemStatus = StrStopStatus;
 				tbAdd.Enabled = true;
 				SystemStatus = StrSpaceStatus;
 			}
-			if (base.Status == CommonFunc.ServiceStatus.END)
+			if (base.Status == CommonFunc.ServiceStatus.End)
 			{
 				SystemStatus = StrEndStatus;
 			}
-			if (base.Status == CommonFunc.ServiceStatus.NORESPONSE)
+			if (base.Status == CommonFunc.ServiceStatus.Close)
 			{
 				SystemStatus = StrCloseStatus;
 			}
@@ -269,7 +269,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				MessageBox.Show("配置文件有错误！");
 				return (int)(CommonFunc.RetWrong);			
 			}
-			iRet = base.ph.GetSendEnv(ref msg);//从配置文件里读入参数
+			iRet = base.ph.GetSendEnv(out msg);//从配置文件里读入参数
 			if (iRet == (int)CommonFunc.RetWrong)
 			{
 				MessageBox.Show(msg+ "请重新配置系统参数！");
@@ -447,7 +447,7 @@ namespace Selretor.UI.FileFolderSendReceive
 
         public override int AtomicOperate_Child(int type)
 		{
-			if (type == (int)(CommonFunc.EnumTransmitType.File))
+			if (type == (int)(ConfigInfo.EnumTransmitType.WebService))
 			{
 				return MultiThreadSendFile();
 			}
@@ -534,7 +534,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 
 			//发送文件：调AP接口
-			if (base.ph.TransmitType == (int)(CommonFunc.EnumTransmitType.File))
+			if (base.ph.TransmitType == (int)(ConfigInfo.EnumTransmitType.WebService))
 			{
 				strFai = DealFile(filePrefix, subDir, fileInSHt);
 			}
@@ -787,7 +787,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			String checkKind = PropHelper.GetInstance().GetProperty(msgType + ConfigConstants.MsgCheck);
 
 			int checkKindNum = CommonFunc.String2Int(checkKind);
-			if (checkKindNum == (int)(CommonFunc.EnumCheckKind.e_format)) //如果配置为格式检查
+			if (checkKindNum == (int)(ConfigInfo.EnumMsgCheck.Yes)) //如果配置为格式检查
 			{
                 SendLog.Log(SysPos.send, "格式检查", "");
 				String strCheck = checkKindNum.ToString();
@@ -822,7 +822,7 @@ namespace Selretor.UI.FileFolderSendReceive
 
 			//----------添加报文头-----------
             int nMsgType = CommonFunc.String2Int(PropHelper.GetInstance().GetProperty(msgType + ConfigConstants.MessageType));
-			if (nMsgType == (int)CommonFunc.EnumMessageType.file)
+			if (nMsgType == (int)ConfigInfo.EnumMessageType.Yes)
 			{
 				dxp_DataHead.message_type = "m";	//文件格式
 
@@ -843,11 +843,11 @@ namespace Selretor.UI.FileFolderSendReceive
 			GC.Collect(GC.MaxGeneration); 
             // sender_id shape depends on the mailbox type: old gives SendId + "||" + IcCode,
             // compromise gives SendId + IcCode, and any other type gives SendId alone.
-            if (base.ph.MailBoxType == (int)CommonFunc.EnumMailBoxType.old)
+            if (base.ph.MailBoxType == (int)ConfigInfo.EnumMailBoxType.Selretor)
             {
                 dxp_DataHead.sender_id = ph.SendId + "||" + IcCode;
             }
-            else if (base.ph.MailBoxType == (int)CommonFunc.EnumMailBoxType.compromise)
+            else if (base.ph.MailBoxType == (int)ConfigInfo.EnumMailBoxType.eNotebook)
             {
                 dxp_DataHead.sender_id = ph.SendId + IcCode;
             }
@@ -896,7 +896,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			if (strEncryptType == "1" && sendRequest.dxp_data.Length > 0)
 			{
 				int nRes = 0;
-                nRes = Encrypt.UserEncrypt(sendRequest.dxp_data, ref data);
+                nRes = Encrypt.UserEncrypt(sendRequest.dxp_data, out data);
 				if (nRes == (int)(CommonFunc.EnumEncryptRetVal.AGTRET_EFFECTIVE))	// succeed
 				{
 					sendRequest.dxp_data = data;
@@ -924,7 +924,7 @@ namespace Selretor.UI.FileFolderSendReceive
                         // Signed text is SendId, then the receiver list with commas removed, then
                         // service_id, then the payload. The receiving side must build the same
                         // string in the same order.
-                        signRet = SpSecureAPI.SignData(ph.SendId + strProReceiveId.Replace(",", "") + dxp_DataHead.service_id + sendRequest.dxp_data, ref byPkcs7);
+                        signRet = SpSecureAPI.SignData(ph.SendId + strProReceiveId.Replace(",", "") + dxp_DataHead.service_id + sendRequest.dxp_data, out byPkcs7);
                         if (signRet == 0)
                         {
                             data = Encoding.Default.GetString(DXPApp.base64.EncodePEM(byPkcs7));
@@ -946,7 +946,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 			
 			sendRequest.dxp_datahead = dxp_DataHead;
-            if (ph.MoreLog == (int)CommonFunc.EnumYesNo.Yes)
+            if (ph.MoreLog == (int)ConfigInfo.EnumMoreLog.Yes)
             {
                 SendLog.Log(SysPos.send, "发送文件是：[" + fileFullName + "]", "");
                 SendLog.Log(SysPos.send, "发送者是：[" + dxp_DataHead.sender_id + "]", "");
@@ -1114,7 +1114,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 			String checkKind = PropHelper.GetInstance().GetProperty(msgType + ConfigConstants.MsgCheck);
 			int checkKindNum = CommonFunc.String2Int(checkKind);
-			if (checkKindNum == (int)(CommonFunc.EnumCheckKind.e_format)) //如果配置为格式检查
+			if (checkKindNum == (int)(ConfigInfo.EnumMsgCheck.Yes)) //如果配置为格式检查
 			{
 				String strCheck = checkKindNum.ToString();
 				try
@@ -1142,7 +1142,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			// The queue header carries the numeric message-type setting, while the web-service
 			// header uses "m" or "n".
 			mqDataHead.message_type = nMsgType.ToString();
-			if (nMsgType == (int)CommonFunc.EnumMessageType.file)
+			if (nMsgType == (int)ConfigInfo.EnumMessageType.Yes)
 			{
 				if (fileName.Length > ph.FileNameMaxLen)	//  文件名超长
 				{
@@ -1156,11 +1156,11 @@ namespace Selretor.UI.FileFolderSendReceive
 				mqSendData.dxp_data = data;
 			}
 
-			if (base.ph.MailBoxType == (int)CommonFunc.EnumMailBoxType.old)
+			if (base.ph.MailBoxType == (int)ConfigInfo.EnumMailBoxType.Selretor)
 			{
 				mqDataHead.sender_id = ph.SendId + "||" + IcCode;
 			}
-			else if (base.ph.MailBoxType == (int)CommonFunc.EnumMailBoxType.compromise)
+			else if (base.ph.MailBoxType == (int)ConfigInfo.EnumMailBoxType.eNotebook)
 			{
 				mqDataHead.sender_id = ph.SendId + IcCode;
 			}
