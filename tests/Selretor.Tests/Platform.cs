@@ -1,0 +1,110 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+
+namespace Selretor.Tests
+{
+	/// <summary>
+	/// The platform stand-in, started once per test run on a free loopback port. DXPApp's Helper
+	/// keeps SystemConfig.xml's values in one static table per process: its URLs are pointed here.
+	/// </summary>
+	public static class Platform
+	{
+		public static string Url;
+		public static string Dir;
+		private static readonly List<string> Lines = new List<string>();
+
+		/// <summary>
+		/// Starts the stand-in on the first call.
+		/// </summary>
+		public static void Start()
+		{
+			if (Url != null)
+			{
+				return;
+			}
+			Url = "http://127.0.0.1:" + FreePort() + "/dxp/services/DXPService";
+			Dir = Settings.NewDir();
+			File.WriteAllText(Dir + "SystemConfig.xml", "<Selretor>" + SystemElement("ServiceURL", Url) + SystemElement("ServiceURLSlave", Url)
+				+ SystemElement("ServiceURLBak", Url) + SystemElement("RemoteServerType", "0") + SystemElement("CompressType", "0") + "</Selretor>");
+			foreach (string key in new string[] { "ServiceURL", "ServiceURLSlave", "ServiceURLBak", "RemoteServerType", "CompressType" })
+			{
+				Set(key, null);
+			}
+			Process server = Run("DXPPlatform.exe", new Uri(Url).Port.ToString());
+			Thread reader = new Thread(delegate()
+			{
+				string line;
+				while ((line = server.StandardOutput.ReadLine()) != null)
+				{
+					lock (Lines)
+					{
+						Lines.Add(line);
+								}
+				}
+			});
+			reader.IsBackground = true;
+			reader.Start();
+			AppDomain.CurrentDomain.ProcessExit += delegate { server.Kill(); };
+			WaitFor("listening");
+		}
+
+		private static string SystemElement(string name, string value)
+		{
+			return "<system name=\"" + name + "\" value=\"" + value + "\"/>";
+		}
+
+		public static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		/// <summary>
+		/// Sets one of Helper's settings; null sets it as this run's SystemConfig.xml has it.
+		/// </summary>
+		public static void Set(string key, string value)
+		{
+			Hashtable table = (Hashtable)typeof(DXPApp.Helper).GetField("property", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			table[key] = value ?? (key.StartsWith("ServiceURL") ? Url : "0");
+		}
+
+		public static Process Run(string program, string arguments)
+		{
+			ProcessStartInfo start = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, program) + " " + arguments);
+			start.WorkingDirectory = Dir;
+			start.UseShellExecute = false;
+			start.RedirectStandardOutput = true;
+			return Process.Start(start);
+		}
+
+		/// <summary>
+		/// Waits up to the given seconds for a line of the stand-in that starts with the text.
+		/// </summary>
+		public static string WaitFor(string text, int seconds = 20)
+		{
+			for (int i = 0; i <= seconds * 10; i++)
+			{
+				lock (Lines)
+				{
+					string line = Lines.Find(l => l.StartsWith(text));
+					if (line != null)
+					{
+						return line;
+					}
+				}
+				Thread.Sleep(100);
+			}
+			return null;
+		}
+	}
+}
