@@ -58,6 +58,7 @@ namespace CipherLogger
 			logWriter.WriteLine("错误号："+err_no);
 			logWriter.WriteLine("错误描述"+text);
 			logWriter.WriteLine("**************************************");
+			logWriter.Flush();
 		}
 	}
 }
