@@ -209,7 +209,7 @@ namespace Selretor.Framework
 		public readonly string MoreLog = "morelog";
 		public readonly string MachineType = "machinetype";
 		//对应ini
-		public readonly string MailBoxType = "MailBoxtype";
+		public readonly string MailBoxType = "mailboxtype";
 		//对应ini
 		public readonly string ServiceURL = "serviceurl";
 		public readonly string ReceiveFileName = "receivefilename";
