@@ -1772,8 +1772,8 @@ namespace Selretor.UI.FileFolderSendReceive
 			//如果有操作则停止操作，否则匹配轮询
 			if(base.Status==CommonFunc.ServiceStatus.Busy)
 			{
-				// Each tick makes up to Tomcat_MaxReStarCount restart attempts, testing again
-				// right after each start with no wait between them.
+				// Each tick makes up to Tomcat_MaxReStarCount restart attempts, giving the
+				// service a second to start before testing again.
 				while(restartCount<this.Tomcat_MaxReStarCount)
 				{
 					int ReturnInt=TestServiceStatus();
@@ -1782,6 +1782,7 @@ namespace Selretor.UI.FileFolderSendReceive
 						//启动Tomcat
 						StartService();
 						restartCount++;
+						System.Threading.Thread.Sleep(1000);
 					}
 					else
 					{
