@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Reflection;
@@ -32,9 +33,9 @@ namespace Selretor.Tests
 		/// <summary>
 		/// The receive settings of node 1000000001, with the extra settings given.
 		/// </summary>
-		private MailPushReceive Screen(string extra)
+		private MailPushReceive Screen(string extra, string node = "1000000001")
 		{
-			Settings.Load(extra + Settings.File("sendid", "1000000001") + Settings.File("receivedir", Dir + "rec/") + Settings.File("publicdir", Dir + "pub/")
+			Settings.Load(extra + Settings.File("sendid", node) + Settings.File("receivedir", Dir + "rec/") + Settings.File("publicdir", Dir + "pub/")
 				+ Settings.File("receivetmpdir", Dir + "tmp/") + Settings.File("transmitport", Port.ToString()) + Settings.File("receivesearchmin", "0.1")
 				+ Settings.File("filecode", "2") + Settings.File("checktomcatmin", "1") + Settings.File("regstertoscaxmin", "1")
 				+ Settings.File("filenamemaxlen", "50") + Settings.File("logdir", Dir + "log/"), "");
@@ -103,9 +104,9 @@ namespace Selretor.Tests
 
 		private static void WaitFor(Func<bool> done)
 		{
-			for (int i = 0; i < 400 && !done(); i++)
+			for (int i = 0; i < 4000 && !done(); i++)
 			{
-				Screens.Pump(100);
+				Screens.Pump(10);
 			}
 		}
 
@@ -197,6 +198,87 @@ namespace Selretor.Tests
 				Assert.False(ServiceAnswers(Port));
 				Assert.Equal(CommonFunc.ServiceStatus.Spare, receive.Status);
 				Assert.Empty(boxes.Texts);
+			}
+		}
+	
+		/// <summary>
+		/// 紧急获取 through the toolbar, waiting until the screen is ready again.
+		/// </summary>
+		private static List<string> Fetch(MailPushReceive receive)
+		{
+			List<string> shown = new List<string>();
+			Click(receive, "tbActive");
+			WaitFor(delegate
+			{
+				shown.Add(Screens.Get<StatusBarPanel>(receive, "statusBarPanel1").Text);
+				return Screens.Get<ToolBarButton>(receive, "tbActive").Enabled;
+			});
+			return shown;
+		}
+
+		private static string[] Waiting(string node)
+		{
+			DXPQueryRequest query = new DXPQueryRequest();
+			query.dxp_appid = node;
+			return new Service().queryData(query).file_name;
+		}
+
+		[Fact]
+		public void FetchesSavesAndConfirmsWaitingFiles()
+		{
+			Send("2000000002", "1000000003", "a.txt##第一个");
+			Send("2000000002", "1000000003", "b.txt##第二个");
+			MailPushReceive receive = Screen(Settings.File("receivetype", "3") + Settings.File("receivefilename", "1"), "1000000003");
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				Fetch(receive);
+				Assert.Empty(boxes.Texts);
+			}
+			Assert.Equal("2,2,0", Counters(receive));
+			Assert.Equal("第一个", File.ReadAllText(Dir + "rec/a.txt"));
+			Assert.Equal("第二个", File.ReadAllText(Dir + "rec/b.txt"));
+			Assert.Null(Waiting("1000000003"));
+		}
+
+		[Fact]
+		public void FetchSignsAndVerifiesThePlatformSignature()
+		{
+			string cert = "selretor-fetch-test.cer";
+			File.Copy(FrameworkTest.MakeCertificate(1), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, cert), true);
+			Environment.SetEnvironmentVariable("SELRETOR_CARD_ID", "IC00000001");
+			Environment.SetEnvironmentVariable("SECURE_BASE_DIR", Dir);
+			try
+			{
+				MailPushReceive receive = null;
+				foreach (string[] run in new string[][] { new string[] { "0", cert, "1,1,0" }, new string[] { "1", cert, "1,1,0" }, new string[] { "0", "no-such.cer", "1,0,1" } })
+				{
+					Send("2000000002", "1000000004", "a.txt##签名");
+					receive = Screen(Settings.File("receivetype", "3") + Settings.File("signtype", "1") + Settings.File("verifysignflag", "1")
+						+ Settings.File("machinetype", run[0]) + Settings.File("certdir", run[1]), "1000000004");
+					Fetch(receive);
+					Assert.Equal(run[2], Counters(receive));
+				}
+				Assert.Equal("验签失败(-1)", Screens.Get<ListView>(receive, "lvFail").Items[0].SubItems[1].Text);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("SELRETOR_CARD_ID", null);
+				Environment.SetEnvironmentVariable("SECURE_BASE_DIR", null);
+			}
+		}
+	
+		[Fact]
+		public void NothingWaitingAndRefusedWhileReceiving()
+		{
+			MailPushReceive receive = Screen("", "1000000005");
+			Assert.Contains("    接收服务    系统状态——闲    查询无回执！", Fetch(receive));
+			using (MessageBoxes boxes = new MessageBoxes())
+			{
+				Click(receive, "tbAdd");
+				Click(receive, "tbActive");
+				Screens.Pump(200);
+				Click(receive, "tbStop");
+				Assert.Equal(new string[] { "请先停止接收服务！" }, boxes.Texts.ToArray());
 			}
 		}
 	}
