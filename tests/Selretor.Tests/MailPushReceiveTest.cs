@@ -20,13 +20,7 @@ namespace Selretor.Tests
 
 		public MailPushReceiveTest()
 		{
-			Platform.Start();
-			CommonFunc.IcCode = "IC00000001";
-			Dir = Settings.NewDir();
-			foreach (string folder in new string[] { "rec", "pub", "tmp" })
-			{
-				Directory.CreateDirectory(Dir + folder);
-			}
+			Dir = Screens.Folders("rec", "pub", "tmp");
 			Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
 		}
 
@@ -50,16 +44,6 @@ namespace Selretor.Tests
 		private static object Call(MailPushReceive receive, string method, params object[] args)
 		{
 			return typeof(MailPushReceive).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(receive, args);
-		}
-
-		private static void Click(MailPushReceive receive, string button)
-		{
-			Call(receive, "operateToolBar_ButtonClick", null, new ToolBarButtonClickEventArgs(Screens.Get<ToolBarButton>(receive, button)));
-		}
-
-		private static string Counters(MailPushReceive receive)
-		{
-			return Screens.Get<Label>(receive, "lbTotal").Text + "," + Screens.Get<Label>(receive, "lbSuccess").Text + "," + Screens.Get<Label>(receive, "lbFail").Text;
 		}
 
 		/// <summary>
@@ -116,14 +100,14 @@ namespace Selretor.Tests
 			MailPushReceive receive = Screen(Settings.File("receivetype", "0") + Settings.File("receivefilename", "0"));
 			using (MessageBoxes boxes = new MessageBoxes())
 			{
-				Click(receive, "tbAdd");
+				Screens.Click(receive, "tbAdd");
 				Assert.Equal("register 1000000001||IC00000001 port " + Port + ": 0", Platform.WaitFor("register 1000000001||IC00000001 port " + Port));
 				Send("2000000002", "1000000001", "a.txt##推送报文");
 				WaitFor(() => Screens.Get<Label>(receive, "lbSuccess").Text == "1");
-				Click(receive, "tbStop");
+				Screens.Click(receive, "tbStop");
 				Assert.Empty(boxes.Texts);
 			}
-			Assert.Equal("1,1,0", Counters(receive));
+			Assert.Equal("1,1,0", Screens.Counters(receive));
 			Assert.Equal("推送报文", File.ReadAllText(Dir + "rec/0001/" + Day + "/2000000002-a.txt"));
 			Assert.Empty(Directory.GetFiles(Dir + "tmp"));
 		}
@@ -172,7 +156,7 @@ namespace Selretor.Tests
 			File.WriteAllText(Dir + "tmp/other.xml", Message("2000000002", "1000000009", "m", "f1", "a.txt##报文"));
 			Call(receive, "SearchFile");
 			Assert.Equal(CommonFunc.RetWrong, Call(receive, "ReceivePushFile"));
-			Assert.Equal("1,0,1", Counters(receive));
+			Assert.Equal("1,0,1", Screens.Counters(receive));
 			Assert.Equal("报文id不符", Screens.Get<ListView>(receive, "lvFail").Items[0].SubItems[1].Text);
 			Assert.True(File.Exists(Dir + "rec/fail/other.xml"));
 			Assert.Empty(Directory.GetFiles(Dir + "tmp"));
@@ -184,7 +168,7 @@ namespace Selretor.Tests
 			MailPushReceive receive = Screen("");
 			using (MessageBoxes boxes = new MessageBoxes())
 			{
-				Click(receive, "tbAdd");
+				Screens.Click(receive, "tbAdd");
 				Assert.True(ServiceAnswers(Port));
 				new WebClient().DownloadString("http://127.0.0.1:" + Port + "/ReceiveData/mbox/ExitServle?key=YOUR_EXIT_KEY");
 				WaitFor(() => !ServiceAnswers(Port));
@@ -192,7 +176,7 @@ namespace Selretor.Tests
 				Assert.True(ServiceAnswers(Port));
 				Assert.Equal(CommonFunc.ServiceStatus.Busy, receive.Status);
 
-				Click(receive, "tbStop");
+				Screens.Click(receive, "tbStop");
 				Assert.Equal("unregister 1000000001||IC00000001 port " + Port + ": 0", Platform.WaitFor("unregister 1000000001||IC00000001 port " + Port));
 				WaitFor(() => !ServiceAnswers(Port));
 				Assert.False(ServiceAnswers(Port));
@@ -207,7 +191,7 @@ namespace Selretor.Tests
 		private static List<string> Fetch(MailPushReceive receive)
 		{
 			List<string> shown = new List<string>();
-			Click(receive, "tbActive");
+			Screens.Click(receive, "tbActive");
 			WaitFor(delegate
 			{
 				shown.Add(Screens.Get<StatusBarPanel>(receive, "statusBarPanel1").Text);
@@ -234,7 +218,7 @@ namespace Selretor.Tests
 				Fetch(receive);
 				Assert.Empty(boxes.Texts);
 			}
-			Assert.Equal("2,2,0", Counters(receive));
+			Assert.Equal("2,2,0", Screens.Counters(receive));
 			Assert.Equal("第一个", File.ReadAllText(Dir + "rec/a.txt"));
 			Assert.Equal("第二个", File.ReadAllText(Dir + "rec/b.txt"));
 			Assert.Null(Waiting("1000000003"));
@@ -256,7 +240,7 @@ namespace Selretor.Tests
 					receive = Screen(Settings.File("receivetype", "3") + Settings.File("signtype", "1") + Settings.File("verifysignflag", "1")
 						+ Settings.File("machinetype", run[0]) + Settings.File("certdir", run[1]), "1000000004");
 					Fetch(receive);
-					Assert.Equal(run[2], Counters(receive));
+					Assert.Equal(run[2], Screens.Counters(receive));
 				}
 				Assert.Equal("验签失败(-1)", Screens.Get<ListView>(receive, "lvFail").Items[0].SubItems[1].Text);
 			}
@@ -274,10 +258,10 @@ namespace Selretor.Tests
 			Assert.Contains("    接收服务    系统状态——闲    查询无回执！", Fetch(receive));
 			using (MessageBoxes boxes = new MessageBoxes())
 			{
-				Click(receive, "tbAdd");
-				Click(receive, "tbActive");
+				Screens.Click(receive, "tbAdd");
+				Screens.Click(receive, "tbActive");
 				Screens.Pump(200);
-				Click(receive, "tbStop");
+				Screens.Click(receive, "tbStop");
 				Assert.Equal(new string[] { "请先停止接收服务！" }, boxes.Texts.ToArray());
 			}
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using DXPApp;
 using Selretor.Framework;
@@ -16,13 +15,7 @@ namespace Selretor.Tests
 
 		public MailSendTest()
 		{
-			Platform.Start();
-			CommonFunc.IcCode = "IC00000001";
-			Dir = Settings.NewDir();
-			foreach (string folder in new string[] { "send/sub1", "ok", "fail" })
-			{
-				Directory.CreateDirectory(Dir + folder);
-			}
+			Dir = Screens.Folders("send/sub1", "ok", "fail");
 		}
 
 		/// <summary>
@@ -62,26 +55,15 @@ namespace Selretor.Tests
 					form.Show();
 					send.Init();
 				}
-				Click(send, "tbAdd");
+				Screens.Click(send, "tbAdd");
 				for (int i = 0; i < 300 && Screens.Get<Label>(send, "lbSend").Text != files.ToString(); i++)
 				{
 					Screens.Pump(100);
 				}
 				Assert.Empty(boxes.Texts);
-				Click(send, "tbStop");
+				Screens.Click(send, "tbStop");
 				return send;
 			}
-		}
-
-		private static void Click(MailSend send, string button)
-		{
-			typeof(MailSend).GetMethod("operateToolBar_ButtonClick", BindingFlags.Instance | BindingFlags.NonPublic)
-				.Invoke(send, new object[] { null, new ToolBarButtonClickEventArgs(Screens.Get<ToolBarButton>(send, button)) });
-		}
-
-		private static string Counters(MailSend send)
-		{
-			return Screens.Get<Label>(send, "lbTotal").Text + "," + Screens.Get<Label>(send, "lbSuccess").Text + "," + Screens.Get<Label>(send, "lbFail").Text;
 		}
 
 		/// <summary>
@@ -115,7 +97,7 @@ namespace Selretor.Tests
 			File.WriteAllText(Dir + "send/a.txt", "根目录报文");
 			File.WriteAllText(Dir + "send/sub1/b.xml", "<b/>");
 			MailSend send = Run(2);
-			Assert.Equal("2,2,0", Counters(send));
+			Assert.Equal("2,2,0", Screens.Counters(send));
 			Assert.Equal(2, Screens.Get<ListView>(send, "listViewSuc").Items.Count);
 			Assert.True(File.Exists(Dir + "ok/" + Day + "/a.txt"));
 			Assert.True(File.Exists(Dir + "ok/" + Day + "/sub1/b.xml"));
@@ -131,8 +113,8 @@ namespace Selretor.Tests
 			Assert.Equal("<b/>", sub.dxp_data);
 
 			File.WriteAllText(Dir + "send/c.txt", "again");
-			Assert.Equal("1,1,0", Counters(Run(1, send)));
-			Click(send, "tbClear");
+			Assert.Equal("1,1,0", Screens.Counters(Run(1, send)));
+			Screens.Click(send, "tbClear");
 			Assert.Equal(0, Screens.Get<ListView>(send, "listViewSuc").Items.Count);
 			Assert.Equal("c.txt##again", Assert.Single(Received("2000000002")).dxp_data);
 		}
@@ -161,7 +143,7 @@ namespace Selretor.Tests
 				Directory.CreateDirectory(Dir + "send/sub2");
 				File.WriteAllText(Dir + "send/a.txt", "签名报文");
 				File.WriteAllText(Dir + "send/sub2/c.txt", "加密报文");
-				Assert.Equal("2,2,0", Counters(Run(2)));
+				Assert.Equal("2,2,0", Screens.Counters(Run(2)));
 			}
 			finally
 			{
@@ -185,7 +167,7 @@ namespace Selretor.Tests
 			File.WriteAllText(Dir + "send/sub1/big.txt", new string('x', 1024 * 1024));
 			File.WriteAllText(Dir + "send/c.dat", "x");
 			MailSend send = Run(3);
-			Assert.Equal("3,0,3", Counters(send));
+			Assert.Equal("3,0,3", Screens.Counters(send));
 			Assert.Equal(new string[] { "big.txt:报文超长", "c.dat:接收者ID非法", new string('n', 51) + ".txt:文件名超长" }, Reasons(send));
 			Assert.True(File.Exists(Dir + "fail/" + Day + "/sub1/big.txt"));
 			Assert.True(File.Exists(Dir + "fail/" + Day + "/c.dat"));
@@ -196,7 +178,7 @@ namespace Selretor.Tests
 		{
 			Load(Settings.File("mailboxtype", "1"));
 			File.WriteAllText(Dir + "send/a.txt", "x");
-			Assert.Equal("1,1,0", Counters(Run(1)));
+			Assert.Equal("1,1,0", Screens.Counters(Run(1)));
 			Assert.Equal("1000000001IC00000001", Assert.Single(Received("2000000002")).dxp_datahead.sender_id);
 		}
 
@@ -213,7 +195,7 @@ namespace Selretor.Tests
 				File.WriteAllText(Dir + "send/a.txt", "队列报文");
 				File.WriteAllText(Dir + "send/sub1/b.txt", "x");
 				MailSend send = Run(2);
-				Assert.Equal("2,1,1", Counters(send));
+				Assert.Equal("2,1,1", Screens.Counters(send));
 				Assert.Equal(new string[] { "b.txt:-3220(无法连接到队列管理器)" }, Reasons(send));
 				MQAPI.MQCommonData.PushReceiveData message = new MQAPI.MQCommonData.PushReceiveData();
 				message.message_string = File.ReadAllText(Assert.Single(Directory.GetFiles(Dir + "mq/QM1/Q1")));

@@ -64,6 +64,39 @@ namespace Selretor.Tests
 		}
 
 		/// <summary>
+		/// A new folder with the given subfolders, for a screen that talks to the platform stand-in
+		/// with the card code IC00000001.
+		/// </summary>
+		public static string Folders(params string[] folders)
+		{
+			Platform.Start();
+			Selretor.Framework.CommonFunc.IcCode = "IC00000001";
+			string dir = Settings.NewDir();
+			foreach (string folder in folders)
+			{
+				System.IO.Directory.CreateDirectory(dir + folder);
+			}
+			return dir;
+		}
+
+		/// <summary>
+		/// A click on one of a service screen's toolbar buttons.
+		/// </summary>
+		public static void Click(Control screen, string button)
+		{
+			screen.GetType().GetMethod("operateToolBar_ButtonClick", BindingFlags.Instance | BindingFlags.NonPublic)
+				.Invoke(screen, new object[] { null, new ToolBarButtonClickEventArgs(Get<ToolBarButton>(screen, button)) });
+		}
+
+		/// <summary>
+		/// The total, success and failure counters of a service screen.
+		/// </summary>
+		public static string Counters(Control screen)
+		{
+			return Get<Label>(screen, "lbTotal").Text + "," + Get<Label>(screen, "lbSuccess").Text + "," + Get<Label>(screen, "lbFail").Text;
+		}
+
+		/// <summary>
 		/// Lets the screen's timers and pending events run for a while.
 		/// </summary>
 		public static void Pump(int milliseconds)
