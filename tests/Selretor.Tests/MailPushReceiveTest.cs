@@ -12,6 +12,7 @@ using Xunit;
 
 namespace Selretor.Tests
 {
+	[Collection("Platform")]
 	public class MailPushReceiveTest
 	{
 		private readonly string Dir;

@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Selretor.Tests
 {
+	[Collection("Platform")]
 	public class MailSendTest
 	{
 		private readonly string Dir;

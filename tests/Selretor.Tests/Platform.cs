@@ -19,6 +19,7 @@ namespace Selretor.Tests
 		public static string Url;
 		public static string Dir;
 		private static readonly List<string> Lines = new List<string>();
+		private static Process Server;
 
 		/// <summary>
 		/// Starts the stand-in on the first call.
@@ -37,7 +38,7 @@ namespace Selretor.Tests
 			{
 				Set(key, null);
 			}
-			Process server = Run("DXPPlatform.exe", new Uri(Url).Port.ToString());
+			Process server = Server = Run("DXPPlatform.exe", new Uri(Url).Port.ToString());
 			Thread reader = new Thread(delegate()
 			{
 				string line;
@@ -51,8 +52,15 @@ namespace Selretor.Tests
 			});
 			reader.IsBackground = true;
 			reader.Start();
-			AppDomain.CurrentDomain.ProcessExit += delegate { server.Kill(); };
 			WaitFor("listening");
+		}
+
+		public static void Stop()
+		{
+			if (Server != null)
+			{
+				Server.Kill();
+			}
 		}
 
 		private static string SystemElement(string name, string value)
@@ -105,6 +113,18 @@ namespace Selretor.Tests
 				Thread.Sleep(100);
 			}
 			return null;
+		}
+	}
+
+	/// <summary>
+	/// The tests that use the stand-in; it ends with them.
+	/// </summary>
+	[Xunit.CollectionDefinition("Platform")]
+	public class PlatformCollection : Xunit.ICollectionFixture<PlatformCollection>, IDisposable
+	{
+		public void Dispose()
+		{
+			Platform.Stop();
 		}
 	}
 }

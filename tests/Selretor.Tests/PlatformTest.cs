@@ -3,6 +3,7 @@ using Xunit;
 
 namespace Selretor.Tests
 {
+	[Collection("Platform")]
 	public class PlatformTest
 	{
 		public PlatformTest()
