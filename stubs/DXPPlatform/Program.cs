@@ -75,11 +75,7 @@ namespace DXPPlatform
 			XmlDocument request = new XmlDocument();
 			request.XmlResolver = null;
 			request.Load(context.Request.InputStream);
-			XmlElement call = (XmlElement)request.GetElementsByTagName("Body", SoapNs)[0].FirstChild;
-			while (call.NodeType != XmlNodeType.Element)
-			{
-				call = (XmlElement)call.NextSibling;
-			}
+			XmlElement call = (XmlElement)request.GetElementsByTagName("Body", SoapNs)[0].SelectSingleNode("*");
 			byte[] result;
 			if (call.LocalName == "registerSELRETOR")
 			{
