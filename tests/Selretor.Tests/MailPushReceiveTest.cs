@@ -65,13 +65,7 @@ namespace Selretor.Tests
 
 		private static void Send(string sender, string receiver, string data)
 		{
-			DXPSendRequest req = new DXPSendRequest();
-			req.dxp_datahead = new DXP_DATAHEAD();
-			req.dxp_datahead.message_type = "m";
-			req.dxp_datahead.sender_id = sender;
-			req.dxp_datahead.receiver_id = new string[] { receiver };
-			req.dxp_data = data;
-			Assert.Equal("0", new Service().sendData(req).feedback[0].feedback_type);
+			Assert.Equal("0", new Service().sendData(Platform.Request(sender, receiver, "m", data)).feedback[0].feedback_type);
 		}
 
 		private static bool ServiceAnswers(int port)
@@ -201,13 +195,6 @@ namespace Selretor.Tests
 			return shown;
 		}
 
-		private static string[] Waiting(string node)
-		{
-			DXPQueryRequest query = new DXPQueryRequest();
-			query.dxp_appid = node;
-			return new Service().queryData(query).file_name;
-		}
-
 		[Fact]
 		public void FetchesSavesAndConfirmsWaitingFiles()
 		{
@@ -222,7 +209,7 @@ namespace Selretor.Tests
 			Assert.Equal("2,2,0", Screens.Counters(receive));
 			Assert.Equal("第一个", File.ReadAllText(Dir + "rec/a.txt"));
 			Assert.Equal("第二个", File.ReadAllText(Dir + "rec/b.txt"));
-			Assert.Null(Waiting("1000000003"));
+			Assert.Null(new Service().queryData(Platform.Query("1000000003")).file_name);
 		}
 
 		[Fact]

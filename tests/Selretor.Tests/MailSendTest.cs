@@ -73,21 +73,13 @@ namespace Selretor.Tests
 		public static DXP_FetchInfo[] Received(string node)
 		{
 			Service service = new Service();
-			DXPQueryRequest query = new DXPQueryRequest();
-			query.dxp_appid = node;
-			string[] names = service.queryData(query).file_name;
+			string[] names = service.queryData(Platform.Query(node)).file_name;
 			if (names == null)
 			{
 				return new DXP_FetchInfo[0];
 			}
-			DXPFetchRequest fetch = new DXPFetchRequest();
-			fetch.dxp_appid = node;
-			fetch.file_name = names;
-			DXPFetchResponse fetched = service.fetchData(fetch);
-			DXPConfirmRequest confirm = new DXPConfirmRequest();
-			confirm.dxp_appid = node;
-			confirm.file_name = names;
-			Assert.Equal("0", service.confirmData(confirm));
+			DXPFetchResponse fetched = service.fetchData(Platform.Fetch(node, names));
+			Assert.Equal("0", service.confirmData(Platform.Confirm(node, names)));
 			return fetched.dxp_fetch;
 		}
 

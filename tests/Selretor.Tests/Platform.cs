@@ -55,6 +55,45 @@ namespace Selretor.Tests
 			WaitFor("listening");
 		}
 
+		/// <summary>
+		/// The requests of DXPApp.Service, as the tests make them.
+		/// </summary>
+		public static DXPSendRequest Request(string sender, string receiver, string type, string data)
+		{
+			DXPSendRequest req = new DXPSendRequest();
+			req.dxp_datahead = new DXP_DATAHEAD();
+			req.dxp_datahead.message_type = type;
+			req.dxp_datahead.sender_id = sender;
+			req.dxp_datahead.receiver_id = new string[] { receiver };
+			req.dxp_datahead.service_id = "0";
+			req.dxp_datahead.sign_type = "0";
+			req.dxp_data = data;
+			return req;
+		}
+
+		public static DXPFetchRequest Fetch(string node, params string[] names)
+		{
+			DXPFetchRequest req = new DXPFetchRequest();
+			req.dxp_appid = node + "||0000";
+			req.file_name = names;
+			return req;
+		}
+
+		public static DXPConfirmRequest Confirm(string node, params string[] names)
+		{
+			DXPConfirmRequest req = new DXPConfirmRequest();
+			req.dxp_appid = node + "||0000";
+			req.file_name = names;
+			return req;
+		}
+
+		public static DXPQueryRequest Query(string node)
+		{
+			DXPQueryRequest req = new DXPQueryRequest();
+			req.dxp_appid = node;
+			return req;
+		}
+
 		public static void Stop()
 		{
 			if (Server != null)

@@ -11,52 +11,16 @@ namespace Selretor.Tests
 			Platform.Start();
 		}
 
-		private static DXPSendRequest Request(string sender, string receiver, string data)
-		{
-			DXPSendRequest req = new DXPSendRequest();
-			req.dxp_datahead = new DXP_DATAHEAD();
-			req.dxp_datahead.message_type = "n";
-			req.dxp_datahead.sender_id = sender;
-			req.dxp_datahead.receiver_id = new string[] { receiver };
-			req.dxp_datahead.service_id = "0";
-			req.dxp_datahead.sign_type = "0";
-			req.dxp_data = data;
-			return req;
-		}
-
-		private static DXPFetchRequest Fetch(string node, params string[] names)
-		{
-			DXPFetchRequest req = new DXPFetchRequest();
-			req.dxp_appid = node + "||0000";
-			req.file_name = names;
-			return req;
-		}
-
-		private static DXPConfirmRequest Confirm(string node, params string[] names)
-		{
-			DXPConfirmRequest req = new DXPConfirmRequest();
-			req.dxp_appid = node + "||0000";
-			req.file_name = names;
-			return req;
-		}
-
-		private static DXPQueryRequest Query(string node)
-		{
-			DXPQueryRequest req = new DXPQueryRequest();
-			req.dxp_appid = node;
-			return req;
-		}
-
 		/// <summary>
 		/// Sends a file to the node and fetches it back through a new Service.
 		/// </summary>
 		private static string SendAndFetch(string node, string data)
 		{
 			Service service = new Service();
-			DXPSendResponse sent = service.sendData(Request("1000000001||IC01", node, data));
+			DXPSendResponse sent = service.sendData(Platform.Request("1000000001||IC01", node, "n", data));
 			Assert.Equal("0", sent.err_no);
 			Assert.Equal("0", sent.feedback[0].feedback_type);
-			DXPFetchResponse fetched = service.fetchData(Fetch(node, sent.feedback[0].file_name));
+			DXPFetchResponse fetched = service.fetchData(Platform.Fetch(node, sent.feedback[0].file_name));
 			Assert.Equal("0", fetched.err_no);
 			Assert.Equal(data, fetched.dxp_fetch[0].dxp_data);
 			Assert.Equal("1000000001||IC01", fetched.dxp_fetch[0].dxp_datahead.sender_id);
@@ -68,9 +32,9 @@ namespace Selretor.Tests
 		{
 			string name = SendAndFetch("3000000003", "报文 <a>&amp;</a>");
 			Service service = new Service();
-			Assert.Equal(new string[] { name }, service.queryData(Query("3000000003")).file_name);
-			Assert.Equal("0", service.confirmData(Confirm("3000000003", name)));
-			Assert.Null(service.queryData(Query("3000000003")).file_name);
+			Assert.Equal(new string[] { name }, service.queryData(Platform.Query("3000000003")).file_name);
+			Assert.Equal("0", service.confirmData(Platform.Confirm("3000000003", name)));
+			Assert.Null(service.queryData(Platform.Query("3000000003")).file_name);
 		}
 
 		[Fact]
@@ -80,7 +44,7 @@ namespace Selretor.Tests
 			try
 			{
 				string name = SendAndFetch("3000000004", new string('x', 5000));
-				Assert.Equal("0", new Service().confirmData(Confirm("3000000004", name)));
+				Assert.Equal("0", new Service().confirmData(Platform.Confirm("3000000004", name)));
 			}
 			finally
 			{
@@ -100,7 +64,7 @@ namespace Selretor.Tests
 				Platform.Set("RemoteServerType", "1");
 				SendAndFetch("3000000005", "backup");
 				Platform.Set("ServiceURLBak", dead);
-				Assert.Throws<System.Net.WebException>(() => new Service().sendData(Request("1000000001", "3000000005", "none")));
+				Assert.Throws<System.Net.WebException>(() => new Service().sendData(Platform.Request("1000000001", "3000000005", "n", "none")));
 			}
 			finally
 			{
@@ -115,10 +79,10 @@ namespace Selretor.Tests
 		public void ErrorAnswersReachTheCaller()
 		{
 			Service service = new Service();
-			Assert.Equal("1", service.sendData(Request("123", "3000000006", "data")).err_no);
-			Assert.Equal("6", service.sendData(Request("1000000001", "300", "data")).feedback[0].feedback_type);
-			Assert.Equal("9", service.fetchData(Fetch("3000000006", "no-such-file")).err_no);
-			Assert.Equal("9", service.confirmData(Confirm("3000000006", "no-such-file")));
+			Assert.Equal("1", service.sendData(Platform.Request("123", "3000000006", "n", "data")).err_no);
+			Assert.Equal("6", service.sendData(Platform.Request("1000000001", "300", "n", "data")).feedback[0].feedback_type);
+			Assert.Equal("9", service.fetchData(Platform.Fetch("3000000006", "no-such-file")).err_no);
+			Assert.Equal("9", service.confirmData(Platform.Confirm("3000000006", "no-such-file")));
 		}
 
 		[Fact]
