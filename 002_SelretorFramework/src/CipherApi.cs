@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices; 
+using System.Text;
 using System.Windows.Forms;
 
 namespace Selretor.Framework
@@ -17,7 +18,7 @@ namespace Selretor.Framework
 		string err_msg = "";
 
 		[DllImport("CSCipher.dll",CharSet=CharSet.Ansi,CallingConvention=CallingConvention.StdCall)]
-		public static extern int ChangeSignUserData(string szSrcData,ref string szSign,string szCertID);
+		public static extern int ChangeSignUserData(string szSrcData,StringBuilder szSign,string szCertID);
 		[DllImport("CSCipher.dll",CharSet=CharSet.Ansi,CallingConvention=CallingConvention.StdCall)]
 		public static extern int VerifyUserData(string szSign,string szSrcData,string szCertID);
 
@@ -34,12 +35,12 @@ namespace Selretor.Framework
 		/// </summary>
 		public override string SignData(string userData, string cert)
 		{
-			string signData = "";
+			StringBuilder signData = new StringBuilder(4096);
 			int ret = -1;
 			try
 			{
-				// szSign is passed by ref as an ANSI string and receives the signature.
-				ret = ChangeSignUserData(userData, ref signData, cert);
+				// szSign is a 4096-character ANSI buffer that receives the signature.
+				ret = ChangeSignUserData(userData, signData, cert);
 			}
 			catch
 			{
@@ -51,7 +52,7 @@ namespace Selretor.Framework
 
 			if(ret == 0)
 			{
-				this.OutputSignData = signData;
+				this.OutputSignData = signData.ToString();
 			}
 			else
 			{

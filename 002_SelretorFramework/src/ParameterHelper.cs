@@ -220,7 +220,7 @@ namespace Selretor.Framework
 
 			string basedir = AppDomain.CurrentDomain.BaseDirectory;//当前执行主目录
 			_certDir = CommonFunc.Convert2UniformPath(basedir) + PropHelper.GetInstance().GetProperty(Cf.CertDir);//证书存放目录
-			if(_certDir==string.Empty)	_certDir = CommonFunc.Convert2UniformPath(basedir)+this.Cf.DefaultCertName;//论文证书放在根目录下 
+			if(PropHelper.GetInstance().GetProperty(Cf.CertDir)==string.Empty)	_certDir = CommonFunc.Convert2UniformPath(basedir)+this.Cf.DefaultCertName;//论文证书放在根目录下 
 
 			_signType = CommonFunc.String2Int(PropHelper.GetInstance().GetProperty(Cf.SignType));//签名方式：0-枚举校验码模式  1-读取对应证书模式
 			if(_signType!=0 && _signType!=1)
@@ -368,6 +368,7 @@ namespace Selretor.Framework
 			// This overrides the configured thread count whenever transmit type is 1.
 			if(_transmitType == 1)		_threadNum = 1;//邮件只有单线程
 
+			this._msgCheck = CommonFunc.String2Int(PropHelper.GetInstance().GetProperty(Cf.MsgCheck));//消息校验模式
 			if(this._msgCheck!=0 && this._msgCheck!=1)
 				this._msgCheck = 0;
 

@@ -144,7 +144,14 @@ namespace Selretor.Framework
 			XmlDocument xmlFile=new XmlDocument();
 			// With no resolver, external DTDs and entities are not fetched.
 			xmlFile.XmlResolver=null;
-			xmlFile.Load(fs);
+			try
+			{
+				xmlFile.Load(fs);
+			}
+			finally
+			{
+				fs.Close();
+			}
 			XmlElement root=xmlFile.DocumentElement;
 			string msgtype="";
 			// Every child must be an element or the cast throws. A child with children is a group:
@@ -171,7 +178,6 @@ namespace Selretor.Framework
 			if(msgtype!="")
 				msgtype = msgtype.Substring(1);
 			ht.Add(ConInfo.MsgTypes,msgtype);
-			fs.Close();
 			return true;
 		}
 		
@@ -184,7 +190,14 @@ namespace Selretor.Framework
 			FileStream fs=new FileStream(fileName,FileMode.Open);			
 			XmlDocument xmlFile=new XmlDocument();
 			xmlFile.XmlResolver=null;
-			xmlFile.Load(fs);			
+			try
+			{
+				xmlFile.Load(fs);
+			}
+			finally
+			{
+				fs.Close();
+			}
 			XmlElement root=xmlFile.DocumentElement;
 			if(nodeName!=""||nodeName!=null)
 			{
@@ -195,7 +208,6 @@ namespace Selretor.Framework
 					ht.Add(child.GetAttribute(ConInfo.NameAttriName).ToLower(),child.GetAttribute(ConInfo.ValueAttriName));
 				}
 			}
-			fs.Close();
 			return true;
 		}
 

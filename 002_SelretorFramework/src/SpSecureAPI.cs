@@ -87,8 +87,8 @@ namespace Selretor.Framework
 
 		/// <summary>
 		/// Sets the priority first and returns early on a nonzero result; otherwise returns
-		/// SpcInitEnvEx's code. A call that throws is swallowed and leaves ret unchanged, so a
-		/// throw in the first step still proceeds to the second.
+		/// SpcInitEnvEx's code. A throw in the first step is swallowed and still proceeds to the
+		/// second; a throw in the second returns -1.
 		/// </summary>
 		public static int InitCard()
 		{
@@ -111,7 +111,9 @@ namespace Selretor.Framework
 				ret = SpcInitEnvEx();
 			}
 			catch
-			{}
+			{
+				ret = -1;
+			}
 	
 			return ret;
 		}
@@ -197,7 +199,8 @@ namespace Selretor.Framework
 
 		/// <summary>
 		/// Returns the native code. outSignData is set only when the code is 0, trimmed to the
-		/// length the call reports in outTmp. The buffer handed to the call holds 200 bytes.
+		/// length the call reports in outTmp. The buffer handed to the call holds 4096 bytes, and
+		/// the length passed is that of the marshalled (ANSI) bytes.
 		/// </summary>
 		public static int SignData(string userData, out Byte[] outSignData)
 		{
@@ -205,11 +208,11 @@ namespace Selretor.Framework
 			int ret = -1;
 			int inLen = userData.Length;
 			
-			int outTmp = 200;
+			int outTmp = 4096;
 			try
 			{
-				Byte[] outContentTmp = new Byte[200];
-				ret = SpcSignData(userData, userData.Length,outContentTmp,ref outTmp);
+				Byte[] outContentTmp = new Byte[4096];
+				ret = SpcSignData(userData, Encoding.Default.GetByteCount(userData),outContentTmp,ref outTmp);
 				Byte[] outContent = new Byte[outTmp];
 				for(int i=0;i<outTmp;i++)
 				{
@@ -250,13 +253,15 @@ namespace Selretor.Framework
 				ret = GetCert(certDir,out cert);
 				if(ret == 0)
 				{
-					ret = SpcVerifySignData(cert, cert.Length,userData, userData.Length, signData, signData.Length);
+					ret = SpcVerifySignData(cert, cert.Length,userData, Encoding.Default.GetByteCount(userData), signData, signData.Length);
 
 				}
 			}
 			catch
-			{}
-			// The native code is returned as text. A thrown call returns whatever ret held before.
+			{
+				ret = -1;
+			}
+			// The native code is returned as text. A thrown call returns -1.
 			return ret.ToString();
 		}
 

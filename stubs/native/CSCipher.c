@@ -1,18 +1,17 @@
 /* Stand-in for CSCipher.dll, the cipher machine (a device that can't be had here). It needs
    SECURE_BASE_DIR set (-1 otherwise); signatures follow stub_sign.h, -30 when one does not match.
-   The signature handed back through a ref string is allocated with malloc; Mono frees it. */
+   The signature is written into the caller's buffer szSign. */
 #include <stdlib.h>
 #include <string.h>
 #include "stub_sign.h"
 
-int ChangeSignUserData(const char *srcData, char **sign, const char *certId)
+int ChangeSignUserData(const char *srcData, char *sign, const char *certId)
 {
 	if (!getenv("SECURE_BASE_DIR"))
 	{
 		return -1;
 	}
-	*sign = malloc(17);
-	stub_sign(srcData, *sign);
+	stub_sign(srcData, strlen(srcData), sign);
 	return 0;
 }
 
@@ -23,6 +22,6 @@ int VerifyUserData(const char *sign, const char *srcData, const char *certId)
 	{
 		return -1;
 	}
-	stub_sign(srcData, expected);
+	stub_sign(srcData, strlen(srcData), expected);
 	return (sign && strcmp(sign, expected) == 0) ? 0 : -30;
 }

@@ -1,6 +1,7 @@
 /* Stand-in for SPSecureAPI.dll, the IC-card middleware (a device that can't be had here).
    The card is present only when SELRETOR_CARD_ID is set (its id); its PIN is SELRETOR_CARD_PIN.
-   With no card, every card call returns nonzero. Signatures follow stub_sign.h. */
+   With no card, every card call returns nonzero. Signatures follow stub_sign.h, over the inDataLen
+   bytes passed. */
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
@@ -57,7 +58,7 @@ int SpcSignData(const char *inData, int inDataLen, unsigned char *signData, int 
 	{
 		return NO_CARD;
 	}
-	stub_sign(inData, sign);
+	stub_sign(inData, inDataLen, sign);
 	memcpy(signData, sign, 16);
 	*signDataLen = 16;
 	return 0;
@@ -66,7 +67,7 @@ int SpcSignData(const char *inData, int inDataLen, unsigned char *signData, int 
 int SpcVerifySignData(const unsigned char *cert, int certLen, const char *inData, int inDataLen, const char *signData, int signDataLen)
 {
 	char sign[17];
-	stub_sign(inData, sign);
+	stub_sign(inData, inDataLen, sign);
 	return (signData && strcmp(signData, sign) == 0) ? 0 : -3;
 }
 

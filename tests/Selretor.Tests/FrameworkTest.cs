@@ -61,6 +61,11 @@ namespace Selretor.Tests
 			Assert.Equal("0", card.VerifySignData(text, signature, cert));
 			Assert.NotEqual("0", card.VerifySignData(text + "x", signature, cert));
 			Assert.Equal("-1", card.VerifySignData(text, signature, cert + ".missing"));
+			Assert.NotEqual("0", card.VerifySignData(null, signature, cert));
+			// The whole text is signed, multi-byte characters included (the stand-ins share one rule).
+			CipherApi cipher = new CipherApi();
+			Assert.Equal("0", cipher.SignData(text, ""));
+			Assert.Equal(cipher.OutputSignData, signature);
 
 			Environment.SetEnvironmentVariable("SELRETOR_CARD_ID", null);
 			Assert.NotEqual(0, SpSecureAPI.SignData(text, out sign));

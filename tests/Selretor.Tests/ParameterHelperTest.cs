@@ -59,6 +59,16 @@ namespace Selretor.Tests
 			Assert.Equal(threadNum, ph.ThreadNum);
 		}
 
+		[Fact]
+		public void CertFileDefaultsAndMessageCheckIsRead()
+		{
+			ParameterHelper ph = Load(Settings.File("sendid", "1234567890") + Settings.File("msgcheck", "1"));
+			Assert.EndsWith("/server1s.cer", ph.CertDir);
+			string msg;
+			Assert.Equal(CommonFunc.RetRight, ph.GetSendEnv(out msg));
+			Assert.Equal(1, ph.MsgCheck);
+		}
+
 		[Theory]
 		[InlineData("2", "CEFBDAG")]
 		[InlineData("0", "AEFBCDG")]

@@ -24,8 +24,8 @@ namespace CipherLogger
 				date = DateTime.Today;
 				string filename;
 				string sDate;
-				// Month and day are not zero-padded, so the file name length varies with the date.
-				sDate = date.Year.ToString()+date.Month.ToString()+date.Day.ToString();
+				// Month and day are zero-padded, so each day has its own file name.
+				sDate = date.ToString("yyyyMMdd");
 				filename = path + @"\log\private\private" + sDate + ".log";
 				this.logWriter = new StreamWriter(filename,true);
 			}
