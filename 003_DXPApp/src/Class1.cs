@@ -355,8 +355,9 @@ namespace DXPApp
                 Service service = new Service();
                 service.registerSELRETOR("0000||0000", "9097", true);
             }
-            catch
+            catch (Exception e)
             {
+                Console.WriteLine(e.Message);
             }
         }
     }

@@ -48,15 +48,26 @@ namespace DXPApp
 
             string tmp = "";
             string val = "";
+            /// Filled whole before it takes the place of the static table.
+            Hashtable table = new Hashtable();
             /// 获取配置文件
             FileStream fs = new FileStream(ConfigFileName, FileMode.Open);
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
-            doc.Load(fs);
+            try
+            {
+                doc.Load(fs);
+            }
+            finally
+            {
+                fs.Close();
+            }
             XmlElement root = doc.DocumentElement;
             for (int i = 0; i < root.ChildNodes.Count; i++)
             {
-                XmlElement ele = (XmlElement)root.ChildNodes[i];
+                /// Comments and other non-element nodes carry no setting.
+                XmlElement ele = root.ChildNodes[i] as XmlElement;
+                if (ele == null) continue;
                 tmp = ele.GetAttribute(NameAttriName);
                 if (tmp == StrServiceURL
                     || tmp == StrServiceURLSlave
@@ -65,11 +76,11 @@ namespace DXPApp
                     || tmp == StrCompressType)
                 {
                     val = ele.GetAttribute(ValueAttriName);
-                    property.Add(tmp, val);
+                    table.Add(tmp, val);
                 }
 
             }
-            fs.Close();
+            property = table;
         }
 
         /// <summary>

@@ -13,6 +13,7 @@ namespace Selretor.Tests
 	/// <summary>
 	/// The platform stand-in, started once per test run on a free loopback port. DXPApp's Helper
 	/// keeps SystemConfig.xml's values in one static table per process: its URLs are pointed here.
+	/// The SystemConfig.xml written for the stand-in and the console start holds a comment.
 	/// </summary>
 	public static class Platform
 	{
@@ -32,7 +33,7 @@ namespace Selretor.Tests
 			}
 			Url = "http://127.0.0.1:" + FreePort() + "/dxp/services/DXPService";
 			Dir = Settings.NewDir();
-			File.WriteAllText(Dir + "SystemConfig.xml", "<Selretor>" + SystemElement("ServiceURL", Url) + SystemElement("ServiceURLSlave", Url)
+			File.WriteAllText(Dir + "SystemConfig.xml", "<Selretor><!-- 交换平台 -->" + SystemElement("ServiceURL", Url) + SystemElement("ServiceURLSlave", Url)
 				+ SystemElement("ServiceURLBak", Url) + SystemElement("RemoteServerType", "0") + SystemElement("CompressType", "0") + "</Selretor>");
 			foreach (string key in new string[] { "ServiceURL", "ServiceURLSlave", "ServiceURLBak", "RemoteServerType", "CompressType" })
 			{
