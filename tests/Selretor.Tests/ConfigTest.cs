@@ -80,9 +80,19 @@ namespace Selretor.Tests
 				Screens.Pump(100);
 				Assert.Equal("输入内容格式不正确，应为数字！", boxes.Last);
 
+				Screens.Get<TextBox>(config, "txbSubAdd").Text = "3 sub";
+				Screens.Get<Button>(config, "btSubAdd").PerformClick();
+				Screens.Pump(100);
+				Assert.Equal("子目录名称不合法！", boxes.Last);
 				Screens.Get<TextBox>(config, "txbSubAdd").Text = "sub3";
 				Screens.Get<Button>(config, "btSubAdd").PerformClick();
 				ComboBox subs = Screens.Get<ComboBox>(config, "cmbSubChoose");
+				// A row chosen in sub1 is not modified from another subfolder's list.
+				subs.SelectedItem = "sub1";
+				Edit(config, "listViewSub", "接收方ID", "txbSubValue", "2000000002", "btSubMod");
+				subs.SelectedItem = "sub2";
+				Screens.Get<TextBox>(config, "txbSubValue").Text = "4000000004";
+				Screens.Get<Button>(config, "btSubMod").PerformClick();
 				subs.SelectedItem = "sub3";
 				Edit(config, "listViewSub", "发送目录", "txbSubBrowse", dir + "send/sub3", "btSubMod");
 				Edit(config, "listViewSub", "接收方ID", "txbSubValue", "3000000003", "btSubMod");
@@ -92,7 +102,7 @@ namespace Selretor.Tests
 				Screens.Get<Button>(config, "btEffect").PerformClick();
 				Screens.Pump(100);
 				Assert.Equal("重新启动服务后配置将生效！", boxes.Last);
-				Assert.Equal(3, boxes.Texts.Count);
+				Assert.Equal(4, boxes.Texts.Count);
 			}
 
 			Assert.True(PropHelper.GetInstance().RefreshProperty());
@@ -103,6 +113,41 @@ namespace Selretor.Tests
 			Assert.Equal(dir + "send/sub3/", prop.GetProperty("sub3senddir"));
 			Assert.Equal("3000000003", prop.GetProperty("sub3receiveid"));
 			Assert.Equal("0", prop.GetProperty("sub3pri"));
+			Assert.Equal("2000000002", prop.GetProperty("sub1receiveid"));
+		}
+
+		[Fact]
+		public void AddedSubfolderAndSettingWithoutAliasAreSaved()
+		{
+			string dir = ShippedSettings();
+			XmlDocument system = new XmlDocument();
+			system.Load(dir + "SystemConfig.xml");
+			((XmlElement)system.SelectSingleNode("//usermsg/msg[@name='senddir']")).SetAttribute("value", dir + "send/sub4/");
+			((XmlElement)system.SelectSingleNode("//usermsg/msg[@name='receiveid']")).SetAttribute("value", "3000000004");
+			system.DocumentElement.InnerXml += "<userbase name=\"extra\" value=\"1\" control=\"txbnum\"/>";
+			system.Save(dir + "SystemConfig.xml");
+			using (MessageBoxes boxes = new MessageBoxes())
+			using (Form form = new Form())
+			{
+				Config config = new Config();
+				form.Controls.Add(config);
+				form.Show();
+				Screens.Get<TextBox>(config, "txbSubAdd").Text = "sub4";
+				Screens.Get<Button>(config, "btSubAdd").PerformClick();
+				Screens.Get<Button>(config, "btEffect").PerformClick();
+				// The second of two settings without an alias (tomcatservadr, extra).
+				ListView list = Screens.Get<ListView>(config, "listViewBase");
+				list.Items[list.Items.Count - 1].Selected = true;
+				Screens.Get<TextBox>(config, "txbBaseValue").Text = "7";
+				Screens.Get<Button>(config, "btBaseMod").PerformClick();
+				Screens.Get<Button>(config, "btEffect").PerformClick();
+				Screens.Pump(100);
+				Assert.Equal(new string[] { "重新启动服务后配置将生效！", "重新启动服务后配置将生效！" }, boxes.Texts.ToArray());
+			}
+			Assert.True(PropHelper.GetInstance().RefreshProperty());
+			Assert.Equal("sub1,sub2,sub4", PropHelper.GetInstance().GetProperty("msgtypes"));
+			Assert.Equal("3000000004", PropHelper.GetInstance().GetProperty("sub4receiveid"));
+			Assert.Equal("7", PropHelper.GetInstance().GetProperty("extra"));
 		}
 	}
 }

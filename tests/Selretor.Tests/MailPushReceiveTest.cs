@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Reflection;
@@ -105,6 +106,22 @@ namespace Selretor.Tests
 			Assert.Equal("1,1,0", Screens.Counters(receive));
 			Assert.Equal("推送报文", File.ReadAllText(Dir + "rec/0001/" + Day + "/2000000002-a.txt"));
 			Assert.Empty(Directory.GetFiles(Dir + "tmp"));
+		}
+
+		[Fact]
+		public void OpeningTheScreenLeavesOtherJavaProgramsRunning()
+		{
+			// A program named java that this process did not start.
+			ProcessStartInfo start = new ProcessStartInfo("sh", "-c \"cp /bin/sleep java && ./java 60 &\"");
+			start.WorkingDirectory = Settings.NewDir();
+			start.UseShellExecute = false;
+			Process.Start(start).WaitForExit();
+			WaitFor(() => Process.GetProcessesByName("java").Length > 0);
+			Screen("");
+			Screens.Pump(3000);
+			Process[] java = Process.GetProcessesByName("java");
+			Assert.NotEmpty(java);
+			java[0].Kill();
 		}
 
 		[Theory]

@@ -112,6 +112,22 @@ namespace Selretor.Tests
 			Assert.Equal("c.txt##again", Assert.Single(Received("2000000002")).dxp_data);
 		}
 	
+		[Fact]
+		public void SubfoldersOfEveryPrioritySend()
+		{
+			string user = "";
+			foreach (string pri in new string[] { "5", "9" })
+			{
+				Directory.CreateDirectory(Dir + "send/p" + pri);
+				File.WriteAllText(Dir + "send/p" + pri + "/a" + pri + ".txt", "x");
+				user += "<msgfile name=\"p" + pri + "\"><p" + pri + " name=\"senddir\" value=\"" + Dir + "send/p" + pri + "/\"/><p" + pri
+					+ " name=\"receiveid\" value=\"3000000008\"/><p" + pri + " name=\"pri\" value=\"" + pri + "\"/></msgfile>";
+			}
+			Load(user);
+			Assert.Equal("2,2,0", Screens.Counters(Run(2)));
+			Assert.Equal(2, Received("3000000008").Length);
+		}
+
 		private static string[] Reasons(MailSend send)
 		{
 			ListView fail = Screens.Get<ListView>(send, "listViewFail");

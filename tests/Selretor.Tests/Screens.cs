@@ -69,6 +69,8 @@ namespace Selretor.Tests
 		/// </summary>
 		public static string Folders(params string[] folders)
 		{
+			// Worker threads must leave the screens' controls to the screens' own thread.
+			Control.CheckForIllegalCrossThreadCalls = true;
 			Platform.Start();
 			Selretor.Framework.CommonFunc.IcCode = "IC00000001";
 			string dir = Settings.NewDir();

@@ -100,6 +100,21 @@ namespace Selretor.Framework
 			}
 		}
 
+		/// <summary>
+		/// 工作线程更新界面：交给界面线程执行
+		/// </summary>
+		public void ShowOnUI(MethodInvoker show)
+		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(show);
+			}
+			else
+			{
+				show();
+			}
+		}
+
 		public virtual bool EndInit()
 		{
 			return true;

@@ -1129,6 +1129,8 @@ namespace Selretor.Framework
 			}
 			catch
 			{
+				if ( fileStream != null )
+					fileStream.Close();
 				return false;
 			}
 			return true;
@@ -1197,11 +1199,11 @@ namespace Selretor.Framework
 			string control = "";
 			Hashtable htShow = new Hashtable();
 			int index = 0;
-			// The first entry with this alias wins. Index counts every base entry, so it matches
-			// the array slot.
+			// The entry of the selected row is used. Every base entry is listed in order, so the
+			// row index matches the array slot, also for entries without an alias.
 			foreach ( ConfigStruct config in this.BaseConfigStruct )
 			{
-				if ( config.Alias == alias )
+				if ( index == btBaseMod.ListViewIndex )
 				{
 					control = config.Control;
 					btBaseMod.Control = control;
@@ -1556,8 +1558,9 @@ namespace Selretor.Framework
 			// 删除选中的子目录时选择被清空
 			if ( cmbSubChoose.SelectedItem == null )
 				return;
-			// Delete becomes available once a subfolder is chosen.
+			// Delete becomes available once a subfolder is chosen; Modify waits for a row of it.
 			this.btSubDel.Enabled = true;
+			this.btSubMod.Enabled = false;
 
 			txbSubName.Text = "";
 			txbSubValue.Text = "";
@@ -1654,6 +1657,16 @@ namespace Selretor.Framework
 				MessageBox.Show("请填写子目录名称！");
 				return;
 			}
+			// The name becomes an element name in the user config file.
+			try
+			{
+				XmlConvert.VerifyNCName(newMsg);
+			}
+			catch
+			{
+				MessageBox.Show("子目录名称不合法！");
+				return;
+			}
 
 			for ( int i=0;i<cmbSubChoose.Items.Count;i++ )
 			{
@@ -1667,6 +1680,7 @@ namespace Selretor.Framework
 
 			// Appends a block filled with template defaults after the live slots.
 			AddMsgInfoCopyStruct(newMsg);
+			this.ModFlag = true;
 			listViewSub.Items.Clear();
 			cmbSubChoose.Items.Add(newMsg);
 			cmbSubChoose.Text = newMsg;
@@ -1754,8 +1768,7 @@ namespace Selretor.Framework
 					else
 					{
 						// The tag comes from ParentName, which for copied fields is the subfolder
-						// name. A name that is not a valid XML name makes CreateElement throw, and
-						// the save is reported as failed.
+						// name; btSubAdd_Click accepts only names that are valid XML names.
 						XmlElement elem = doc.CreateElement(this.MsgTypeAllInfo[i].ParentName);
 						elem.SetAttribute(ConfigConstants.NameAttriName, this.MsgTypeAllInfo[i].Name);
 						elem.SetAttribute(ConfigConstants.ValueAttriName, this.MsgTypeAllInfo[i].Value);

@@ -46,45 +46,56 @@ namespace Selretor.UI.FileFolderSendReceive
 				RetValue = CommonFunc.RetWrong;
 			}
 
-			lock(this.SignalExitFile)
+			//计数按处理结果，界面线程稍后执行
+			int counted = RetValue;
+			ShowOnUI(delegate
 			{
-				lbTotal.Text = (Convert.ToInt32(lbTotal.Text.Trim())+1).ToString();
-				if(RetValue == CommonFunc.RetRight)
+				lock(this.SignalExitFile)
 				{
-					lbSuccess.Text = (Convert.ToInt32(lbSuccess.Text.Trim())+1).ToString();
+					lbTotal.Text = (Convert.ToInt32(lbTotal.Text.Trim())+1).ToString();
+					if(counted == CommonFunc.RetRight)
+					{
+						lbSuccess.Text = (Convert.ToInt32(lbSuccess.Text.Trim())+1).ToString();
+					}
+					else
+					{
+						lbFail.Text = (Convert.ToInt32(lbFail.Text.Trim())+1).ToString();
+					}
 				}
-				else
-				{
-					lbFail.Text = (Convert.ToInt32(lbFail.Text.Trim())+1).ToString();
-				}
-			}
+			});
 
 			try
 			{
 				if(RetValue == CommonFunc.RetRight)
 				{
-					lock(lvSuc)
+					ShowOnUI(delegate
 					{
-						if(lvSuc.Items.Count > CommonFunc.MaxRowsListViewShow)
+						lock(lvSuc)
 						{
-							ResetView(lvSuc);
+							if(lvSuc.Items.Count > CommonFunc.MaxRowsListViewShow)
+							{
+								ResetView(lvSuc);
+							}
+							lvSuc.Items.Add(new ListViewItem(new string[] {retFileName, DateTime.Now.ToString(CommonFunc.TimeMat)}));
 						}
-						lvSuc.Items.Add(new ListViewItem(new string[] {retFileName, DateTime.Now.ToString(CommonFunc.TimeMat)}));
-					}
+					});
 					File.Delete(fileName);
 				}
 				else
 				{
 					string reason = retFileName == RecIdErro ? "报文id不符" : "报文处理失败";
-					this.buttonFail.ImageIndex = FailWaringImageIndex;
-					lock(lvFail)
+					ShowOnUI(delegate
 					{
-						if(lvFail.Items.Count > CommonFunc.MaxRowsListViewShow)
+						this.buttonFail.ImageIndex = FailWaringImageIndex;
+						lock(lvFail)
 						{
-							ResetView(lvFail);
+							if(lvFail.Items.Count > CommonFunc.MaxRowsListViewShow)
+							{
+								ResetView(lvFail);
+							}
+							lvFail.Items.Add(new ListViewItem(new string[] {fileName, reason, DateTime.Now.ToString(CommonFunc.TimeMat)}));
 						}
-						lvFail.Items.Add(new ListViewItem(new string[] {fileName, reason, DateTime.Now.ToString(CommonFunc.TimeMat)}));
-					}
+					});
 					string failFile = FailDir + Path.GetFileName(fileName);
 					if(File.Exists(failFile))
 					{

@@ -180,11 +180,17 @@ namespace Selretor.UI.FileFolderSendReceive
 					this.buttonFail.ImageList = imageList1;
 					this.buttonFail.ImageIndex = -1;
 					
-					Process[] myTempP=System.Diagnostics.Process.GetProcessesByName(JavaProcessName);
-					if(myTempP.Length>0)
+					// Only the local service's own java (jre\bin\java.exe) is ended, as in EndService.
+					try
 					{
-						myTempP[0].Kill();
+						Process[] myTempP=System.Diagnostics.Process.GetProcessesByName(JavaProcessName);
+						if(myTempP.Length>0 && myTempP[0].MainModule.FileName.ToString().IndexOf("jre\\bin\\java.exe")>=0)
+						{
+							myTempP[0].Kill();
+						}
 					}
+					catch
+					{}
 
 					
 		}
@@ -1202,8 +1208,11 @@ namespace Selretor.UI.FileFolderSendReceive
 		//接收文件注册
 		private void ReceiveFile()
 		{
-			//修改状态栏工作状态
-			this.statusBarPanel1.Text = this.StrSystem + SystemStatus+this.StrReceiveFile;
+			ShowOnUI(delegate
+			{
+				//修改状态栏工作状态
+				this.statusBarPanel1.Text = this.StrSystem + SystemStatus+this.StrReceiveFile;
+			});
 			//传入进程TransmitPush（接收推送线程）
 			base.AtomicOperate(ph.TransmitType);
 		}
@@ -1246,6 +1255,11 @@ namespace Selretor.UI.FileFolderSendReceive
 			FileStart = HeadCode;
 			HeadCode=msgContent.IndexOf("</receiver_id>");
 			FileEnd = HeadCode;
+			if(FileStart < 0 || FileEnd < 0)
+			{
+				ReceiveLog.Log(SysPos.receive, "文件内容格式非法！","-7601");
+				return CommonFunc.RetWrong;
+			}
 			// The receiver id is whatever lies between the first <receiver_id> and the first
 			// </receiver_id>, with line feeds widened to CRLF.
 			string tempRecId = msgContent.Substring(FileStart+RecIdBeg, FileEnd-FileStart-RecIdBeg).Replace("\n","\r\n");
@@ -1376,6 +1390,11 @@ namespace Selretor.UI.FileFolderSendReceive
 				// A public message carries its own file name before FileAndItsNameSplit, followed
 				// by the body.
 				FileLength = dxp_data.IndexOf(ConfigConstants.FileAndItsNameSplit);
+				if(FileLength < 0)
+				{
+					ReceiveLog.Log(SysPos.receive, "保存公共信息异常-" + fileName, "-7406");
+					return "-1";
+				}
 				string tFileName = System.IO.Path.Combine(ph.PublicDir,dxp_data.Substring(0,FileLength));
 				if(!IsPathInside(ph.PublicDir, tFileName))
 				{
@@ -1668,9 +1687,11 @@ namespace Selretor.UI.FileFolderSendReceive
 			POPProcess.StartInfo.FileName="eport-mbox.exe";
 			POPProcess.StartInfo.Arguments=ph.TransmitPort.ToString();
 			POPProcess.StartInfo.UseShellExecute=false;
-			POPProcess.StartInfo.RedirectStandardOutput=true;
+			// Output is not redirected: nothing reads it, and a full pipe would stop the service.
+			POPProcess.StartInfo.RedirectStandardOutput=false;
 			POPProcess.StartInfo.CreateNoWindow=true;
 			POPProcess.Start();
+			POPProcess.Close();
 		}
 		//结束服务
 		private int EndService()
@@ -1789,9 +1810,9 @@ namespace Selretor.UI.FileFolderSendReceive
 						break;
 					}
 				}
-				// Reached only when every attempt in this tick failed. The whole service is then
-				// stopped.
-				if(restartCount==this.Tomcat_MaxReStarCount)
+				// Reached only when every attempt in this tick failed, the last start included. The
+				// whole service is then stopped.
+				if(restartCount==this.Tomcat_MaxReStarCount && TestServiceStatus()==CommonFunc.RetWrong)
 				{
 					base.Stop();
 				}
@@ -1906,15 +1927,19 @@ namespace Selretor.UI.FileFolderSendReceive
 				RetValue=QueryFile(out retFiles);
 				if(RetValue==CommonFunc.RetRight&&retFiles!=null)
 				{
-					//计数查询到的文件
-					this.lbTotal.Text=(Convert.ToInt32(this.lbTotal.Text.Trim())+retFiles.Length).ToString();
+					ShowOnUI(delegate
+					{
+						//计数查询到的文件
+						this.lbTotal.Text=(Convert.ToInt32(this.lbTotal.Text.Trim())+retFiles.Length).ToString();
 
-					lbstatuspic.ImageIndex = CaxStartImageIndex;
-					//获取是successfiles和path
-					string retStr=string.Empty;
-					string retSucFiles,retSucPath;
+						lbstatuspic.ImageIndex = CaxStartImageIndex;
+					});
 					foreach(string retFile in retFiles)
 					{
+						// Declared for each file, since the list updates run later on the UI thread.
+						//获取是successfiles和path
+						string retStr=string.Empty;
+						string retSucFiles,retSucPath;
 						//定义将要获取的文件为数组
 						string[] fetchFiles=new string[1];
 						// Files are fetched one at a time, so one failure does not stop the rest.
@@ -1922,20 +1947,23 @@ namespace Selretor.UI.FileFolderSendReceive
 						retStr=FetchFile(fetchFiles,out retSucFiles,out retSucPath);
 						if(retStr!="0")
 						{
-							this.buttonFail.ImageIndex=FailWaringImageIndex;
-							//计数
-							lock(lbFail)
+							ShowOnUI(delegate
 							{
-								lbFail.Text=(Convert.ToInt32(lbFail.Text.Trim())+1).ToString();
-							}
-							//定义接收的失败文件列表
-							string[] lsFail=new string[3];
-							//显示在列表中
-							lsFail[0]=retFile;
-							lsFail[1]=retStr;
-							lsFail[2]=System.DateTime.Now.ToString(CommonFunc.TimeMat);
-							tempItem=new ListViewItem(lsFail);
-							this.lvFail.Items.Add(tempItem);
+								this.buttonFail.ImageIndex=FailWaringImageIndex;
+								//计数
+								lock(lbFail)
+								{
+									lbFail.Text=(Convert.ToInt32(lbFail.Text.Trim())+1).ToString();
+								}
+								//定义接收的失败文件列表
+								string[] lsFail=new string[3];
+								//显示在列表中
+								lsFail[0]=retFile;
+								lsFail[1]=retStr;
+								lsFail[2]=System.DateTime.Now.ToString(CommonFunc.TimeMat);
+								tempItem=new ListViewItem(lsFail);
+								this.lvFail.Items.Add(tempItem);
+							});
 							//暂停
 							Thread.Sleep(100);
 
@@ -1948,37 +1976,46 @@ namespace Selretor.UI.FileFolderSendReceive
 							// merely when it has been saved.
 							if(retStr=="0")
 							{
-								//计数
-								lbSuccess.Text=(Convert.ToInt32(lbSuccess.Text.Trim())+1).ToString();
-								//定义一个部分信息数组
-								string[] lsSuccess=new string[2];
-								//用于显示的数组
-								lsSuccess[0]=retSucPath;
-								lsSuccess[1]=System.DateTime.Now.ToString(CommonFunc.TimeMat);
-								tempItem=new ListViewItem(lsSuccess);
-								this.lvSuc.Items.Add(tempItem);
+								ShowOnUI(delegate
+								{
+									//计数
+									lbSuccess.Text=(Convert.ToInt32(lbSuccess.Text.Trim())+1).ToString();
+									//定义一个部分信息数组
+									string[] lsSuccess=new string[2];
+									//用于显示的数组
+									lsSuccess[0]=retSucPath;
+									lsSuccess[1]=System.DateTime.Now.ToString(CommonFunc.TimeMat);
+									tempItem=new ListViewItem(lsSuccess);
+									this.lvSuc.Items.Add(tempItem);
+								});
 							}
 							else //存在失败可能，确认文件不成功
 							{
-								this.buttonFail.ImageIndex=FailWaringImageIndex;
-								//计数
-								lock(lbFail)
+								ShowOnUI(delegate
 								{
-									lbFail.Text=(Convert.ToInt32(lbFail.Text.Trim())+1).ToString();
-								}
-								//删除文件
-								if(System.IO.File.Exists(retFile))
+									this.buttonFail.ImageIndex=FailWaringImageIndex;
+									//计数
+									lock(lbFail)
+									{
+										lbFail.Text=(Convert.ToInt32(lbFail.Text.Trim())+1).ToString();
+									}
+								});
+								//删除文件：确认失败的文件会再次获取，删除已保存的本地文件
+								if(System.IO.File.Exists(retSucPath))
 								{
-									System.IO.File.Delete(retFile);
+									System.IO.File.Delete(retSucPath);
 								}
-								//定义接收的失败文件列表
-								string[] lsFail=new string[3];
-								//显示在列表中
-								lsFail[0]=retFile;
-								lsFail[1]=retStr;
-								lsFail[2]=System.DateTime.Now.ToString(CommonFunc.TimeMat);
-								tempItem=new ListViewItem(lsFail);
-								this.lvFail.Items.Add(tempItem);
+								ShowOnUI(delegate
+								{
+									//定义接收的失败文件列表
+									string[] lsFail=new string[3];
+									//显示在列表中
+									lsFail[0]=retFile;
+									lsFail[1]=retStr;
+									lsFail[2]=System.DateTime.Now.ToString(CommonFunc.TimeMat);
+									tempItem=new ListViewItem(lsFail);
+									this.lvFail.Items.Add(tempItem);
+								});
 							}
 						}
 									
@@ -1990,8 +2027,11 @@ namespace Selretor.UI.FileFolderSendReceive
 					// shown as no receipt.
 					if(RetValue==CommonFunc.RetRight&&retFiles==null)
 					{
-						//状态栏显示无回执
-						this.statusBarPanel1.Text=this.StrSystem+SystemStatus + this.StrQueryErro;
+						ShowOnUI(delegate
+						{
+							//状态栏显示无回执
+							this.statusBarPanel1.Text=this.StrSystem+SystemStatus + this.StrQueryErro;
+						});
 					}
 
 					//判断不符线程停止
@@ -2004,13 +2044,16 @@ namespace Selretor.UI.FileFolderSendReceive
 				//错误日志
 				this.ReceiveLog.Log(SysPos.receive,"主动获取主流程控制异常，错误信息：" + exp.Message,"-0103");
 			}
-			//如果主动获取异常，则将探测线程设置为停止状态
-			lbstatuspic.ImageIndex = CaxStopImageIndex;
-			//恢复状态线程
-			SystemStatus = StrSpaceStatus;
-			this.statusBarPanel1.Text = this.StrSystem+SystemStatus;
-			this.tbActive.Enabled=true;
-			this.tbAdd.Enabled=true;
+			ShowOnUI(delegate
+			{
+				//如果主动获取异常，则将探测线程设置为停止状态
+				lbstatuspic.ImageIndex = CaxStopImageIndex;
+				//恢复状态线程
+				SystemStatus = StrSpaceStatus;
+				this.statusBarPanel1.Text = this.StrSystem+SystemStatus;
+				this.tbActive.Enabled=true;
+				this.tbAdd.Enabled=true;
+			});
 			thread[12].Abort();
 
 

@@ -412,8 +412,8 @@ namespace Selretor.UI.FileFolderSendReceive
 				{
 					isEmpty = false;
 					pri	= CommonFunc.String2Int(PropHelper.GetInstance().GetProperty(subdir.ToString() + ConfigConstants.Pri));
-					// Priorities outside 0..9 become 0.
-					if (pri<0 || pri>9)
+					// Priorities outside 0..8 become 0; 9 marks a file a worker has taken.
+					if (pri<0 || pri>8)
 					{
 						pri = 0;
 					}
@@ -470,10 +470,10 @@ namespace Selretor.UI.FileFolderSendReceive
 			// that name.
 			String yesterday = now.ToString("yyyyMMdd");	//系统时间，成功和不成功目录下都以这个日期建目录，存到相同目录下，以便于交换
 
-			int k = 2;
+			int k = 8;
 			lock(SemaphoreFile)	//获得哈希表中要处理的文件
 			{
-				// Only priorities 2, 1 and 0 are taken here, highest first. The entry is marked
+				// Priorities 8 down to 0 are taken here, highest first. The entry is marked
 				// processing inside the same lock, so two workers cannot pick the same file.
 				while (k>=0)
 				{
@@ -492,12 +492,15 @@ namespace Selretor.UI.FileFolderSendReceive
 
 			if (fileName == String.Empty)	//表中没有要处理的文件
 			{
-				lock(SignalExitFile)
+				ShowOnUI(delegate
 				{
-					statusBarPanel1.Text = StrSystem + SystemStatus + StrNoFileMes;
-					ExistFiles = 0;
-				}
-				k = 2;
+					lock(SignalExitFile)
+					{
+						statusBarPanel1.Text = StrSystem + SystemStatus + StrNoFileMes;
+						ExistFiles = 0;
+					}
+				});
+				k = 8;
 				Thread.Sleep(Convert.ToInt32(CommonFunc.TimerIntervalBase * ph.SendSearchMin));
 				return (int)(CommonFunc.RetRight);
 			}
@@ -528,10 +531,13 @@ namespace Selretor.UI.FileFolderSendReceive
 			String strFai = ""; //发送失败原因
 
 			SendLog.Log(SysPos.send, "有文件","");
-			lock(SignalExitFile)
+			ShowOnUI(delegate
 			{
-                statusBarPanel1.Text = StrSystem + SystemStatus + StrHaveFileMes;
-			}
+				lock(SignalExitFile)
+				{
+					statusBarPanel1.Text = StrSystem + SystemStatus + StrHaveFileMes;
+				}
+			});
 
 			//发送文件：调AP接口
 			if (base.ph.TransmitType == (int)(ConfigInfo.EnumTransmitType.WebService))
@@ -564,43 +570,49 @@ namespace Selretor.UI.FileFolderSendReceive
 						}
 						File.Move(filePrefix,successFileNameTemp);	//成功后从发送区移动到成功区，以便于交换
 					}
-					lock(SignalExitFile)	//修改累加器
+					ShowOnUI(delegate
 					{
-						lbSend.Text = (Convert.ToInt32(lbSend.Text.Trim())+1).ToString();
-						lbLeft.Text = (Convert.ToInt32(lbTotal.Text.Trim()) - Convert.ToInt32(lbSend.Text.Trim())).ToString();
-						lbSuccess.Text = (Convert.ToInt32(lbSuccess.Text.Trim())+1).ToString();
-					}
-					
-					int j;
-					lock(listViewSend)	//清空发送信息列表中的信息
-					{
-						for (j=0; j<listViewSend.Items.Count; j++)
+						lock(SignalExitFile)	//修改累加器
 						{
-							if (listViewSend.Items[j].SubItems[0].Text == filePrefix)
+							lbSend.Text = (Convert.ToInt32(lbSend.Text.Trim())+1).ToString();
+							lbLeft.Text = (Convert.ToInt32(lbTotal.Text.Trim()) - Convert.ToInt32(lbSend.Text.Trim())).ToString();
+							lbSuccess.Text = (Convert.ToInt32(lbSuccess.Text.Trim())+1).ToString();
+						}
+					
+						int j;
+						lock(listViewSend)	//清空发送信息列表中的信息
+						{
+							for (j=0; j<listViewSend.Items.Count; j++)
 							{
-								listViewSend.Items.RemoveAt(j);
-								break;
+								if (listViewSend.Items[j].SubItems[0].Text == filePrefix)
+								{
+									listViewSend.Items.RemoveAt(j);
+									break;
+								}
 							}
 						}
-					}
-					String[] row0 = {filePrefix, DateTime.Now.ToString(CommonFunc.TimeMat)};
-					ListViewItem row = new ListViewItem(row0);
-					lock(listViewSuc)	//成功后从发送文件列表移动到成功列表中，以便于用户查看
-					{
-						if (listViewSuc.Items.Count > (int)CommonFunc.MaxRowsListViewShow)	//列表信息超过一定量清空
+						String[] row0 = {filePrefix, DateTime.Now.ToString(CommonFunc.TimeMat)};
+						ListViewItem row = new ListViewItem(row0);
+						lock(listViewSuc)	//成功后从发送文件列表移动到成功列表中，以便于用户查看
 						{
-							ResetView(listViewSuc);
+							if (listViewSuc.Items.Count > (int)CommonFunc.MaxRowsListViewShow)	//列表信息超过一定量清空
+							{
+								ResetView(listViewSuc);
+							}
+							listViewSuc.Items.Add(row);
 						}
-						listViewSuc.Items.Add(row);
-					}
+					});
 				}
 				catch (Exception e1)
 				{	
 					SendLog.Log(SysPos.send, "发送成功但显示或移动到成功目录异常-"+ filePrefix + " 错误信息：" + e1.Message ,"-7401");
-					lock(SignalExitFile)
+					ShowOnUI(delegate
 					{
-						statusBarPanel1.Text = "文件发送成功，但移动文件到发送成功目录异常，请手动移动后再发送其他文件！";
-					}
+						lock(SignalExitFile)
+						{
+							statusBarPanel1.Text = "文件发送成功，但移动文件到发送成功目录异常，请手动移动后再发送其他文件！";
+						}
+					});
 					// Returns before the table entry is deleted, so the entry stays marked as
 					// processing.
 					return (int)(CommonFunc.RetWrong);				
@@ -611,7 +623,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			{
 				try
 				{
-                    buttonFail.ImageIndex = FailWaringImageIndex;
+                    ShowOnUI(delegate { buttonFail.ImageIndex = FailWaringImageIndex; });
 					String failDirTemp = ph.SendFailDir + yesterday + "/" + subDirInFHt;  //失败目录中转目录名
 					String failFileNameTemp = failDirTemp + "/" + subDir;
 					if (File.Exists(filePrefix))
@@ -627,57 +639,63 @@ namespace Selretor.UI.FileFolderSendReceive
 						File.Move(filePrefix,failFileNameTemp);		//失败后从发送区移动发送失败区
 					}
 
-					lock(SignalExitFile)	//修改累加器
+					ShowOnUI(delegate
 					{
-						lbSend.Text = (Convert.ToInt32(lbSend.Text.Trim())+1).ToString();
-						lbLeft.Text = (Convert.ToInt32(lbTotal.Text.Trim()) - Convert.ToInt32(lbSend.Text.Trim())).ToString();
-						lbFail.Text = (Convert.ToInt32(lbFail.Text.Trim())+1).ToString();
-					}
-					// The reason is cut to 35 characters to fit the reason column.
-					if (strFai.ToString().Length > 35)
-					{
-						strFai = strFai.ToString().Substring(0,35);
-					}
-					
-					int j;
-					lock(listViewSend)	//清空发送信息列表中的信息
-					{
-						for (j=0; j<listViewSend.Items.Count; j++)
+						lock(SignalExitFile)	//修改累加器
 						{
-							if (listViewSend.Items[j].SubItems[0].Text == filePrefix)
+							lbSend.Text = (Convert.ToInt32(lbSend.Text.Trim())+1).ToString();
+							lbLeft.Text = (Convert.ToInt32(lbTotal.Text.Trim()) - Convert.ToInt32(lbSend.Text.Trim())).ToString();
+							lbFail.Text = (Convert.ToInt32(lbFail.Text.Trim())+1).ToString();
+						}
+						// The reason is cut to 35 characters to fit the reason column.
+						if (strFai.ToString().Length > 35)
+						{
+							strFai = strFai.ToString().Substring(0,35);
+						}
+					
+						int j;
+						lock(listViewSend)	//清空发送信息列表中的信息
+						{
+							for (j=0; j<listViewSend.Items.Count; j++)
 							{
-								listViewSend.Items.RemoveAt(j);
-								break;
+								if (listViewSend.Items[j].SubItems[0].Text == filePrefix)
+								{
+									listViewSend.Items.RemoveAt(j);
+									break;
+								}
 							}
 						}
-					}
-					String[] row0 = {filePrefix, strFai.ToString(), DateTime.Now.ToString(CommonFunc.TimeMat)};
-					ListViewItem row = new ListViewItem(row0);
-					lock(listViewFail)	//发送失败后从发送文件列表移动到失败列表中，以便于用户查看
-					{
-						if (listViewFail.Items.Count > (int)CommonFunc.MaxRowsListViewShow)	//列表信息超过一定量清空
+						String[] row0 = {filePrefix, strFai.ToString(), DateTime.Now.ToString(CommonFunc.TimeMat)};
+						ListViewItem row = new ListViewItem(row0);
+						lock(listViewFail)	//发送失败后从发送文件列表移动到失败列表中，以便于用户查看
 						{
-							ResetView(listViewFail);
+							if (listViewFail.Items.Count > (int)CommonFunc.MaxRowsListViewShow)	//列表信息超过一定量清空
+							{
+								ResetView(listViewFail);
+							}
+							listViewFail.Items.Add(row);
 						}
-						listViewFail.Items.Add(row);
-					}
-					// After the first failure the status bar shows the busy text.
-					if (IsError == (int)CommonFunc.RetRight)
-					{
-						IsError = (int)CommonFunc.RetWrong;
-						lock(SignalExitFile)
+						// After the first failure the status bar shows the busy text.
+						if (IsError == (int)CommonFunc.RetRight)
 						{
-							statusBarPanel1.Text = StrSystem	+StrBusyStatus;
+							IsError = (int)CommonFunc.RetWrong;
+							lock(SignalExitFile)
+							{
+								statusBarPanel1.Text = StrSystem	+StrBusyStatus;
+							}
 						}
-					}
+					});
 				}
 				catch (Exception e1)
 				{	
 					SendLog.Log(SysPos.send, "发送失败但显示或移动到成功目录异常-"+ filePrefix + " 错误信息：" + e1.Message.ToString() ,"-7402");
-					lock(SignalExitFile)
+					ShowOnUI(delegate
 					{
-						statusBarPanel1.Text = "文件发送失败，而且移动文件到发送失败目录异常，请手动移动后再发送其他文件！";
-					}
+						lock(SignalExitFile)
+						{
+							statusBarPanel1.Text = "文件发送失败，而且移动文件到发送失败目录异常，请手动移动后再发送其他文件！";
+						}
+					});
 					return (int)(CommonFunc.RetWrong);				
 				}
 				SendLog.Log(SysPos.send, filePrefix + " 发送失败！\n\n","");
