@@ -112,14 +112,16 @@ namespace Selretor.Tests
 		public void OpeningTheScreenLeavesOtherJavaProgramsRunning()
 		{
 			// A program named java that this process did not start.
+			string dir = Settings.NewDir();
 			ProcessStartInfo start = new ProcessStartInfo("sh", "-c \"cp /bin/sleep java && ./java 60 &\"");
-			start.WorkingDirectory = Settings.NewDir();
+			start.WorkingDirectory = dir;
 			start.UseShellExecute = false;
 			Process.Start(start).WaitForExit();
-			WaitFor(() => Process.GetProcessesByName("java").Length > 0);
+			Func<Process[]> ours = () => Array.FindAll(Process.GetProcessesByName("java"), p => p.MainModule.FileName == dir + "java");
+			WaitFor(() => ours().Length > 0);
 			Screen("");
 			Screens.Pump(3000);
-			Process[] java = Process.GetProcessesByName("java");
+			Process[] java = ours();
 			Assert.NotEmpty(java);
 			java[0].Kill();
 		}
