@@ -50,18 +50,18 @@ namespace Selretor.Framework
 		// 3： 转换字符串为Double型数字
 		public static double String2Double(string strNum)
 		{
-			double numInt = 0;
+			double numDouble = 0;
 			try
 			{
-				numInt = Convert.ToDouble(strNum);
+				numDouble = Convert.ToDouble(strNum);
 			}
 			catch
 			{
-				numInt = String2NumErro;
-				return numInt;
+				numDouble = String2NumErro;
+				return numDouble;
 			}
 
-			return numInt;
+			return numDouble;
 		}
 
 		/////////////////////////////////////////////////////////

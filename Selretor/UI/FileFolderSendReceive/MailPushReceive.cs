@@ -183,10 +183,10 @@ namespace Selretor.UI.FileFolderSendReceive
 					// Only the local service's own java (jre\bin\java.exe) is ended, as in EndService.
 					try
 					{
-						Process[] myTempP=System.Diagnostics.Process.GetProcessesByName(JavaProcessName);
-						if(myTempP.Length>0 && myTempP[0].MainModule.FileName.ToString().IndexOf("jre\\bin\\java.exe")>=0)
+						Process[] tomcatProcess=System.Diagnostics.Process.GetProcessesByName(JavaProcessName);
+						if(tomcatProcess.Length>0 && tomcatProcess[0].MainModule.FileName.ToString().IndexOf("jre\\bin\\java.exe")>=0)
 						{
-							myTempP[0].Kill();
+							tomcatProcess[0].Kill();
 						}
 					}
 					catch
@@ -745,8 +745,8 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 		
 			//检测接收服务-接收端口状态
-			string test=Dns.GetHostName();
-			IPAddress localIp=Dns.Resolve(test).AddressList.GetValue(0) as IPAddress;
+			string hostName=Dns.GetHostName();
+			IPAddress localIp=Dns.Resolve(hostName).AddressList.GetValue(0) as IPAddress;
 			string myIPAddress=localIp.ToString();
 			TcpClient testClient=null;
 			try
@@ -754,7 +754,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				// A successful connection means something is already listening on the transmit
 				// port, so startup fails. A refused connection is the expected case and is
 				// swallowed below.
-				testClient = new TcpClient( test,ph.TransmitPort );
+				testClient = new TcpClient( hostName,ph.TransmitPort );
 				errMsg = ph.TransmitPort.ToString() + "端口已被占用，请检查！";
 				return CommonFunc.RetWrong;
 			}
@@ -1748,18 +1748,18 @@ namespace Selretor.UI.FileFolderSendReceive
 		private int CloseService()
 		{
 			//创建HTTP请求操作
-			HttpWebRequest animationRequest = (HttpWebRequest)System.Net.WebRequest.Create("http://127.0.0.1:"+ph.TransmitPort+"/ReceiveData/mbox/ExitServle?key=YOUR_EXIT_KEY");
+			HttpWebRequest request = (HttpWebRequest)System.Net.WebRequest.Create("http://127.0.0.1:"+ph.TransmitPort+"/ReceiveData/mbox/ExitServle?key=YOUR_EXIT_KEY");
 
 			//关闭Http的保持连接
-			animationRequest.KeepAlive=false;
+			request.KeepAlive=false;
 
 			string retString=string.Empty;
 
 			try
 			{
 				//测试请求
-				HttpWebResponse animationResponse=(HttpWebResponse)animationRequest.GetResponse();
-				Stream ss=animationResponse.GetResponseStream();
+				HttpWebResponse response=(HttpWebResponse)request.GetResponse();
+				Stream ss=response.GetResponseStream();
 				StreamReader sr=new StreamReader(ss);
 				char[] bo=new char[21];
 				// Reads at most 20 characters, which is enough to compare with "WRONG_KEY".
@@ -1767,7 +1767,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				retString=new string(bo,0,readcount);
 				ss.Close();
 				sr.Close();
-				animationResponse.Close();
+				response.Close();
 			}
 			catch
 			{
@@ -1825,18 +1825,18 @@ namespace Selretor.UI.FileFolderSendReceive
             string requestString = "http://127.0.0.1:" + ph.TransmitPort.ToString() + "/ReceiveData/services/ReveiveDataService?wsdl";
 			
 			//创建HTTP请求操作
-            HttpWebRequest animationRequest = (HttpWebRequest)System.Net.WebRequest.Create(requestString);
+            HttpWebRequest request = (HttpWebRequest)System.Net.WebRequest.Create(requestString);
 
 			//关闭Http的保持连接
-			animationRequest.KeepAlive=false;
+			request.KeepAlive=false;
 
 			// Any response without an exception counts as running. A non-success HTTP status
 			// throws a WebException and counts as not running.
 			try
 			{
 				//测试请求
-				HttpWebResponse animationResponse=(HttpWebResponse)animationRequest.GetResponse();
-				animationResponse.Close();
+				HttpWebResponse response=(HttpWebResponse)request.GetResponse();
+				response.Close();
 			}
 			catch
 			{

@@ -263,8 +263,8 @@ namespace Selretor.UI.FileFolderSendReceive
 				MessageBox.Show("正在处理停止之前文件，请稍候再点击！");
 				return (int)(CommonFunc.RetWrong);
 			}
-			bool isOlder = PropHelper.GetInstance().RefreshProperty();
-			if (!isOlder)
+			bool isRefreshed = PropHelper.GetInstance().RefreshProperty();
+			if (!isRefreshed)
 			{
 				MessageBox.Show("配置文件有错误！");
 				return (int)(CommonFunc.RetWrong);			
@@ -327,10 +327,10 @@ namespace Selretor.UI.FileFolderSendReceive
 
         private void SearchFile()
 		{	
-			bool isEmpty;
+			bool isNew;
 			string[] files;
 
-			String t;
+			String strProSubDir;
 			try	//取ROOT下的文件
 			{
 				files = Directory.GetFiles(base.ph.SendDir);
@@ -343,17 +343,17 @@ namespace Selretor.UI.FileFolderSendReceive
  
 			foreach (String file in files)
 			{
-                isEmpty = false;
+                isNew = false;
 				lock(SemaphoreFile)	//*插入哈希表
 				{
 					// Root files are keyed as path + "." + ThisType at priority 0. Subfolder files
 					// are keyed as path + "." + subfolder type at their configured priority.
 					// MultiThreadSendFile splits the key at the last ".", so a type name must not
 					// contain ".".
-					isEmpty = FileHt.Insert(file+"."+base.ThisType,0);
+					isNew = FileHt.Insert(file+"."+base.ThisType,0);
 				}
 				// The list and counters grow only when Insert returns true.
-				if (isEmpty == true)
+				if (isNew == true)
 				{		
 					if (File.Exists(file))
 					{
@@ -387,20 +387,20 @@ namespace Selretor.UI.FileFolderSendReceive
 			{
                 // Each type in MsgTypes needs its own send-folder property; a type without one is
                 // logged and skipped.
-                t = PropHelper.GetInstance().GetProperty(subdir.ToString() + ConfigConstants.SendDir);
-                if (t == "")
+                strProSubDir = PropHelper.GetInstance().GetProperty(subdir.ToString() + ConfigConstants.SendDir);
+                if (strProSubDir == "")
                 {
                     SendLog.Log(SysPos.send, "找不到名为" + subdir + "的子目录的发送路径信息", "-5101");
                     continue;
                 }
-				t = CommonFunc.Convert2UniformPath(t);
-				if (!Directory.Exists(t))
+				strProSubDir = CommonFunc.Convert2UniformPath(strProSubDir);
+				if (!Directory.Exists(strProSubDir))
 				{
 					continue;
 				}
 				try	//取子目录下的文件
 				{
-					files = Directory.GetFiles(t);
+					files = Directory.GetFiles(strProSubDir);
 				}
 				catch (Exception ex)
 				{
@@ -410,7 +410,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				
 				foreach (String file in files)
 				{
-					isEmpty = false;
+					isNew = false;
 					pri	= CommonFunc.String2Int(PropHelper.GetInstance().GetProperty(subdir.ToString() + ConfigConstants.Pri));
 					// Priorities outside 0..8 become 0; 9 marks a file a worker has taken.
 					if (pri<0 || pri>8)
@@ -419,9 +419,9 @@ namespace Selretor.UI.FileFolderSendReceive
 					}
 					lock(SemaphoreFile)	//插入哈希表
 					{
-						isEmpty = FileHt.Insert(file + this.FileInHtTypeSplit +subdir,pri);
+						isNew = FileHt.Insert(file + this.FileInHtTypeSplit +subdir,pri);
 					}
-					if (isEmpty == true && File.Exists(file))		
+					if (isNew == true && File.Exists(file))		
 					{
 						lock (listViewSend)//*插入显示列表
 						{
@@ -468,7 +468,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			DateTime now = DateTime.Now;
 			// Holds the current date as yyyyMMdd. Success and failure copies go under folders of
 			// that name.
-			String yesterday = now.ToString("yyyyMMdd");	//系统时间，成功和不成功目录下都以这个日期建目录，存到相同目录下，以便于交换
+			String today = now.ToString("yyyyMMdd");	//系统时间，成功和不成功目录下都以这个日期建目录，存到相同目录下，以便于交换
 
 			int k = 8;
 			lock(SemaphoreFile)	//获得哈希表中要处理的文件
@@ -555,7 +555,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			{
 				try
 				{
-					String successDirTemp = ph.SendSuccessDir + yesterday + "/" + subDirInFHt;		//成功目录中转目录名
+					String successDirTemp = ph.SendSuccessDir + today + "/" + subDirInFHt;		//成功目录中转目录名
 					String successFileNameTemp = successDirTemp + "/" + subDir;						//成功目录中转文件名
 					
 					if (File.Exists(filePrefix))
@@ -624,7 +624,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				try
 				{
                     ShowOnUI(delegate { buttonFail.ImageIndex = FailWaringImageIndex; });
-					String failDirTemp = ph.SendFailDir + yesterday + "/" + subDirInFHt;  //失败目录中转目录名
+					String failDirTemp = ph.SendFailDir + today + "/" + subDirInFHt;  //失败目录中转目录名
 					String failFileNameTemp = failDirTemp + "/" + subDir;
 					if (File.Exists(filePrefix))
 					{
@@ -755,12 +755,12 @@ namespace Selretor.UI.FileFolderSendReceive
             }
             SendLog.Log(SysPos.send, "filecode = " + nCode, "");
             StreamReader sr = null;
-			int mypos = 0;
+			int attempts = 0;
 
 			string data = string.Empty;	//文件报文
 			// Up to 10 attempts, one second apart, if opening fails. A read error after a
 			// successful open returns at once without retrying.
-			while (mypos < 10)
+			while (attempts < 10)
 			{
 				try
 				{
@@ -781,13 +781,13 @@ namespace Selretor.UI.FileFolderSendReceive
 				{
 					SendLog.Log(SysPos.send, "文件被其他进程使用-" + fileFullName + " 错误信息：" + e.Message,"-7202");
 					Thread.Sleep(1000);
-					mypos++;			
+					attempts++;			
 					continue;
 				}
 				break;
 			}
-			// mypos reaches 10 only when every attempt failed.
-			if (mypos==10)
+			// attempts reaches 10 only when every attempt failed.
+			if (attempts==10)
 			{
 				SendLog.Log(SysPos.send, "文件一直被占用-" + fileFullName,"-7203");
 				return "读文件异常";
@@ -1089,9 +1089,9 @@ namespace Selretor.UI.FileFolderSendReceive
 				return "文件不存在";
 			}
 			StreamReader sr = null;
-			int mypos = 0;
+			int attempts = 0;
 			string data = string.Empty;	//文件报文
-			while(mypos < 10)
+			while(attempts < 10)
 			{
 				try
 				{
@@ -1114,12 +1114,12 @@ namespace Selretor.UI.FileFolderSendReceive
 				catch
 				{
 					Thread.Sleep(1000);
-					mypos ++;			
+					attempts ++;			
 					continue;
 				}
 				break;
 			}
-			if(mypos==10)
+			if(attempts==10)
 			{
 				SendLog.Log(SysPos.send, "文件可能一直被占用-" + fileFullName ,"-7103");
 				return "读文件异常";
