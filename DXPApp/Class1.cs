@@ -200,9 +200,9 @@ namespace DXPApp
                         int cb4 = (byte)((cb1 << 4 | cb2 >> 4) & 0x3f);
                         int cb5 = (byte)((cb2 << 2) & 0x3f);
 
-                        chRet[nByteLen - 4] = EncodeTable[(int)cb3];
-                        chRet[nByteLen - 3] = EncodeTable[(int)cb4];
-                        chRet[nByteLen - 2] = EncodeTable[(int)cb5];
+                        chRet[nByteLen - 4] = EncodeTable[cb3];
+                        chRet[nByteLen - 3] = EncodeTable[cb4];
+                        chRet[nByteLen - 2] = EncodeTable[cb5];
                         chRet[nByteLen - 1] = (byte)'=';
 
                         break;

@@ -295,7 +295,7 @@ namespace Selretor.Framework
 					byte[] b1=ascii1.GetBytes(envprio.ToString());
 					// The ASCII code of the single digit plus 17 gives a letter. For example, '2'
 					// is 50, and 67 is 'C'.
-					int tmp = (int)(b1[0])+17;//编码和解码的算法
+					int tmp = b1[0]+17;//编码和解码的算法
 					char envcode = Convert.ToChar(tmp);
 					int cr = Cf.DefaultEnvPriority.IndexOf(envcode.ToString());
 					// The letter is moved to the front of the default string. If it is absent,

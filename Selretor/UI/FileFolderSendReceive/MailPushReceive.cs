@@ -184,7 +184,7 @@ namespace Selretor.UI.FileFolderSendReceive
 					try
 					{
 						Process[] tomcatProcess=System.Diagnostics.Process.GetProcessesByName(JavaProcessName);
-						if(tomcatProcess.Length>0 && tomcatProcess[0].MainModule.FileName.ToString().IndexOf("jre\\bin\\java.exe")>=0)
+						if(tomcatProcess.Length>0 && tomcatProcess[0].MainModule.FileName.IndexOf("jre\\bin\\java.exe")>=0)
 						{
 							tomcatProcess[0].Kill();
 						}
@@ -911,7 +911,7 @@ namespace Selretor.UI.FileFolderSendReceive
 					Process[] tomcatProcess=System.Diagnostics.Process.GetProcessesByName("java");
 					for(int i=0;i<tomcatProcess.Length;i++)
 					{
-						if(tomcatProcess[i].MainModule.FileName.ToString().IndexOf("jre\\bin\\java.exe")>=0)
+						if(tomcatProcess[i].MainModule.FileName.IndexOf("jre\\bin\\java.exe")>=0)
 						{
 							tomcatProcess[i].Kill();
 						}
@@ -1718,7 +1718,7 @@ namespace Selretor.UI.FileFolderSendReceive
 					{
 						// Only java processes whose executable path contains jre\bin\java.exe are
 						// killed.
-						if(tomcatProcess[i].MainModule.FileName.ToString().IndexOf("jre\\bin\\java.exe")>=0)
+						if(tomcatProcess[i].MainModule.FileName.IndexOf("jre\\bin\\java.exe")>=0)
 						{
 							tomcatProcess[i].Kill();
 						}

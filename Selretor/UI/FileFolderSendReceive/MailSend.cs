@@ -18,7 +18,7 @@ namespace Selretor.UI.FileFolderSendReceive
 		private System.Windows.Forms.Timer timer1;
 		int ExistFiles = 0;
 		String FileInHtTypeSplit = ".";		//发送文件存入哈希表记录文件名和类型之间的间隔符
-		int IsError = (int)CommonFunc.RetRight;
+		int IsError = CommonFunc.RetRight;
 		private System.Windows.Forms.Panel panel1;
 		private System.Windows.Forms.ToolBar operateToolBar;
 		private System.Windows.Forms.ToolBar operateToolBar2;
@@ -127,7 +127,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			String d;	//系统当前时间和logDir
 			String[] filesSend;
 			DateTime dt = DateTime.Now;
-			dt = dt.AddDays((int)ConfigInfo.DefaultSaveLogs);
+			dt = dt.AddDays(ConfigInfo.DefaultSaveLogs);
 			d = dt.ToString("yyyy-MM-dd");
 			filesSend = System.IO.Directory.GetFiles(base.ph.LogDir+base.ThisType+"/");
 			foreach (String file in filesSend)
@@ -142,7 +142,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				}
 			}
 			base.InitConstractor();
-			return (int)(CommonFunc.RetRight);
+			return CommonFunc.RetRight;
 		}
 
 		private void operateToolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
@@ -242,7 +242,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			{
 				SystemStatus = StrCloseStatus;
 			}
-			if (IsError == (int)CommonFunc.RetWrong)
+			if (IsError == CommonFunc.RetWrong)
 			{
 				statusBarPanel1.Text = StrSystem	+SystemStatus;
 			}
@@ -261,23 +261,23 @@ namespace Selretor.UI.FileFolderSendReceive
 			if (FileHt.ValueCount(9) != 0)	//哈希表中还有要处理的文件
 			{
 				MessageBox.Show("正在处理停止之前文件，请稍候再点击！");
-				return (int)(CommonFunc.RetWrong);
+				return CommonFunc.RetWrong;
 			}
 			bool isRefreshed = PropHelper.GetInstance().RefreshProperty();
 			if (!isRefreshed)
 			{
 				MessageBox.Show("配置文件有错误！");
-				return (int)(CommonFunc.RetWrong);			
+				return CommonFunc.RetWrong;			
 			}
 			iRet = base.ph.GetSendEnv(out msg);//从配置文件里读入参数
-			if (iRet == (int)CommonFunc.RetWrong)
+			if (iRet == CommonFunc.RetWrong)
 			{
 				MessageBox.Show(msg+ "请重新配置系统参数！");
-				return (int)(CommonFunc.RetWrong);
+				return CommonFunc.RetWrong;
 			}
-			if (InitEnv() == (int)(CommonFunc.RetWrong))	//初始化发送所需的环境
+			if (InitEnv() == CommonFunc.RetWrong)	//初始化发送所需的环境
 			{
-				return (int)(CommonFunc.RetWrong);
+				return CommonFunc.RetWrong;
 			}
 			lbTotal.Text = "0";
 			lbSuccess.Text = "0";
@@ -290,7 +290,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			// nothing sleep for the same period.
 			timer1.Interval = Convert.ToInt32(CommonFunc.TimerIntervalBase * base.ph.SendSearchMin);
 
-			return (int)(CommonFunc.RetRight);
+			return CommonFunc.RetRight;
 		}
 
 		public override int Start_Child_After()
@@ -312,7 +312,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				thread[i].Start();		
 			}	
 		
-			return (int)(CommonFunc.RetRight);
+			return CommonFunc.RetRight;
 		}
 
 		private void timer1_Tick(object sender, System.EventArgs e)
@@ -380,14 +380,14 @@ namespace Selretor.UI.FileFolderSendReceive
 				return;
 			}
 
-            String strAllMsgTypes = ph.MsgTypes.ToString();
+            String strAllMsgTypes = ph.MsgTypes;
 			String[] subdirs = strAllMsgTypes.Split(CommonFunc.CommaSplit.ToCharArray());
 			int pri = 0;
 			foreach (String subdir in subdirs)
 			{
                 // Each type in MsgTypes needs its own send-folder property; a type without one is
                 // logged and skipped.
-                strProSubDir = PropHelper.GetInstance().GetProperty(subdir.ToString() + ConfigConstants.SendDir);
+                strProSubDir = PropHelper.GetInstance().GetProperty(subdir + ConfigConstants.SendDir);
                 if (strProSubDir == "")
                 {
                     SendLog.Log(SysPos.send, "找不到名为" + subdir + "的子目录的发送路径信息", "-5101");
@@ -411,7 +411,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				foreach (String file in files)
 				{
 					isNew = false;
-					pri	= CommonFunc.String2Int(PropHelper.GetInstance().GetProperty(subdir.ToString() + ConfigConstants.Pri));
+					pri	= CommonFunc.String2Int(PropHelper.GetInstance().GetProperty(subdir + ConfigConstants.Pri));
 					// Priorities outside 0..8 become 0; 9 marks a file a worker has taken.
 					if (pri<0 || pri>8)
 					{
@@ -502,7 +502,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				});
 				k = 8;
 				Thread.Sleep(Convert.ToInt32(CommonFunc.TimerIntervalBase * ph.SendSearchMin));
-				return (int)(CommonFunc.RetRight);
+				return CommonFunc.RetRight;
 			}
 
 			// Splits the table key back into the file path and its type. For example,
@@ -522,7 +522,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 			else
 			{
-				string strProSubDir = CommonFunc.Convert2UniformPath(PropHelper.GetInstance().GetProperty(fileInSHt.ToString() + ConfigConstants.SendDir));
+				string strProSubDir = CommonFunc.Convert2UniformPath(PropHelper.GetInstance().GetProperty(fileInSHt + ConfigConstants.SendDir));
 				subDir = filePrefix.Replace(strProSubDir,"");
 				// subDirInFHt is the subfolder's position under SendDir, so the dated success and
 				// failure trees mirror the send tree.
@@ -595,7 +595,7 @@ namespace Selretor.UI.FileFolderSendReceive
 						ListViewItem row = new ListViewItem(row0);
 						lock(listViewSuc)	//成功后从发送文件列表移动到成功列表中，以便于用户查看
 						{
-							if (listViewSuc.Items.Count > (int)CommonFunc.MaxRowsListViewShow)	//列表信息超过一定量清空
+							if (listViewSuc.Items.Count > CommonFunc.MaxRowsListViewShow)	//列表信息超过一定量清空
 							{
 								ResetView(listViewSuc);
 							}
@@ -615,7 +615,7 @@ namespace Selretor.UI.FileFolderSendReceive
 					});
 					// Returns before the table entry is deleted, so the entry stays marked as
 					// processing.
-					return (int)(CommonFunc.RetWrong);				
+					return CommonFunc.RetWrong;				
 				}
 				SendLog.Log(SysPos.send, filePrefix + " 发送成功！\n\n","");
 			}
@@ -648,9 +648,9 @@ namespace Selretor.UI.FileFolderSendReceive
 							lbFail.Text = (Convert.ToInt32(lbFail.Text.Trim())+1).ToString();
 						}
 						// The reason is cut to 35 characters to fit the reason column.
-						if (strFai.ToString().Length > 35)
+						if (strFai.Length > 35)
 						{
-							strFai = strFai.ToString().Substring(0,35);
+							strFai = strFai.Substring(0,35);
 						}
 					
 						int j;
@@ -665,20 +665,20 @@ namespace Selretor.UI.FileFolderSendReceive
 								}
 							}
 						}
-						String[] row0 = {filePrefix, strFai.ToString(), DateTime.Now.ToString(CommonFunc.TimeMat)};
+						String[] row0 = {filePrefix, strFai, DateTime.Now.ToString(CommonFunc.TimeMat)};
 						ListViewItem row = new ListViewItem(row0);
 						lock(listViewFail)	//发送失败后从发送文件列表移动到失败列表中，以便于用户查看
 						{
-							if (listViewFail.Items.Count > (int)CommonFunc.MaxRowsListViewShow)	//列表信息超过一定量清空
+							if (listViewFail.Items.Count > CommonFunc.MaxRowsListViewShow)	//列表信息超过一定量清空
 							{
 								ResetView(listViewFail);
 							}
 							listViewFail.Items.Add(row);
 						}
 						// After the first failure the status bar shows the busy text.
-						if (IsError == (int)CommonFunc.RetRight)
+						if (IsError == CommonFunc.RetRight)
 						{
-							IsError = (int)CommonFunc.RetWrong;
+							IsError = CommonFunc.RetWrong;
 							lock(SignalExitFile)
 							{
 								statusBarPanel1.Text = StrSystem	+StrBusyStatus;
@@ -688,7 +688,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				}
 				catch (Exception e1)
 				{	
-					SendLog.Log(SysPos.send, "发送失败但显示或移动到成功目录异常-"+ filePrefix + " 错误信息：" + e1.Message.ToString() ,"-7402");
+					SendLog.Log(SysPos.send, "发送失败但显示或移动到成功目录异常-"+ filePrefix + " 错误信息：" + e1.Message ,"-7402");
 					ShowOnUI(delegate
 					{
 						lock(SignalExitFile)
@@ -696,7 +696,7 @@ namespace Selretor.UI.FileFolderSendReceive
 							statusBarPanel1.Text = "文件发送失败，而且移动文件到发送失败目录异常，请手动移动后再发送其他文件！";
 						}
 					});
-					return (int)(CommonFunc.RetWrong);				
+					return CommonFunc.RetWrong;				
 				}
 				SendLog.Log(SysPos.send, filePrefix + " 发送失败！\n\n","");
 				Thread.Sleep(1000);
@@ -707,7 +707,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				// The entry is removed only after the file has been moved and the display updated.
 				FileHt.Delete(fileName, (int)CommonFunc.EnumStatus.e_comprocessing);
 			}				
-			return (int)(CommonFunc.RetRight);
+			return CommonFunc.RetRight;
 		}
 
 		private string CheckCardStatus()
@@ -737,7 +737,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			// gives 65001; 3 gives 1200. Any other value keeps 936.
 			int intFileCodePage = 936;
 			int nCode = CommonFunc.String2Int(PropHelper.GetInstance().GetProperty(msgType + ConfigConstants.FileCode));
-			if ((nCode == (int)CommonFunc.String2NumErro) ||(nCode == 0))
+			if ((nCode == CommonFunc.String2NumErro) ||(nCode == 0))
 			{
 				intFileCodePage = 936;	
 			}
@@ -892,7 +892,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 			
 			dxp_DataHead.receiver_id	= strRecIds;
-			dxp_DataHead.service_id		= PropHelper.GetInstance().GetProperty(msgType + ConfigConstants.ServiceType).ToString().Trim();
+			dxp_DataHead.service_id		= PropHelper.GetInstance().GetProperty(msgType + ConfigConstants.ServiceType).Trim();
 			
 			dxp_DataHead.hash_sign		= "";	//签名时先给置空
 			dxp_DataHead.sign_size		= "0";
@@ -908,7 +908,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				dxp_DataHead.sign_type = signTypeNum.ToString();
 			}
             
-            string strEncryptType = PropHelper.GetInstance().GetProperty(msgType.ToLower() + ConfigConstants.EncryptType).ToString();
+            string strEncryptType = PropHelper.GetInstance().GetProperty(msgType.ToLower() + ConfigConstants.EncryptType);
 			// Encryption runs before signing, so the signature below covers the encrypted payload.
 			// An empty payload is never encrypted.
 			if (strEncryptType == "1" && sendRequest.dxp_data.Length > 0)
@@ -1201,7 +1201,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 			
 			mqDataHead.receiver_id	= strRecIds;
-			mqDataHead.service_id = PropHelper.GetInstance().GetProperty(msgType + ConfigConstants.ServiceType).ToString().Trim();
+			mqDataHead.service_id = PropHelper.GetInstance().GetProperty(msgType + ConfigConstants.ServiceType).Trim();
 			
 			mqDataHead.hash_sign = "";	//签名时先给置空
 			mqDataHead.sign_size = "0";
@@ -1234,7 +1234,7 @@ namespace Selretor.UI.FileFolderSendReceive
 						}
 						else	// failed to sign
 						{
-							SendLog.Log(SysPos.send, "签名失败-"+fileFullName + "ret = " + strResult.ToString() ,"-7109");	
+							SendLog.Log(SysPos.send, "签名失败-"+fileFullName + "ret = " + strResult ,"-7109");	
 							return strResult;
 						}
 					}
@@ -1265,7 +1265,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 			catch (Exception ex)
 			{
-				SendLog.Log(SysPos.send, "错误信息：" + ex.Message.ToString(),"");
+				SendLog.Log(SysPos.send, "错误信息：" + ex.Message,"");
 				strResult = "-3502(报文格式错误)";
 				return strResult;
 			}
