@@ -13,8 +13,6 @@ namespace Selretor.Framework
 		// 1: 如果某个目录不是以'/'结尾, 则在结尾加上'/'
 		public static string Convert2UniformPath(string strPath)
 		{
-			int pathLen = strPath.Length;
-
 			if(strPath.Length > 0)
 			{	
 				// Empty input is returned unchanged. Example: "C:\data" becomes "C:/data/".

@@ -73,10 +73,9 @@ namespace Selretor.Framework
 				// string-compatible parameter.
 				object []_objlist = new object[1];
 				_objlist[0] = MsgContent;
-				object[] _objparams = _objlist;
 				// This runs outside the lock, so calls may run at the same time on the same cached
 				// instance.
-				object s=methodInfo.Invoke(o,BindFlags,Type.DefaultBinder,_objparams,null);
+				object s=methodInfo.Invoke(o,BindFlags,Type.DefaultBinder,_objlist,null);
 				return s;
 			}
 			catch(Exception e)

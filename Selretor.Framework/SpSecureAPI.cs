@@ -93,7 +93,6 @@ namespace Selretor.Framework
 		public static int InitCard()
 		{
 			int ret = 0;
-			ConfigInfo inFoTmp = new ConfigInfo();
 			ParameterHelper conBase = new ParameterHelper();
 			string szInitEnvPriority =conBase.EnvPriority;
 			try

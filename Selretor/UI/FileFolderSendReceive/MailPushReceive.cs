@@ -785,11 +785,6 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 
 			//初始化日志对象，如果日志路径不存在则采用默认路径
-			string LogDir = PropHelper.GetInstance().GetProperty(ConfigConstants.LogDir);
-			if(!Directory.Exists(LogDir))
-			{
-				LogDir = CommonFunc.Convert2UniformPath(AppDomain.CurrentDomain.BaseDirectory + "log/");
-			}
 			ReceiveLog = new Logger(ph.LogDir, ThisType);
 
 			//删除以前的超期日志
@@ -880,7 +875,6 @@ namespace Selretor.UI.FileFolderSendReceive
 
 			//关闭服务之前先进行一次注销工作
 			DXPApp.Service WebProxy = new DXPApp.Service ();
-			string logInfo = string.Empty;
 			try
 			{
 				// Unregistering is tried before shutdown. A failure is only logged, and the
@@ -1245,16 +1239,14 @@ namespace Selretor.UI.FileFolderSendReceive
 			retFileName = string.Empty;
 
 			//定义内部变量
-			int RetValue,HeadCode,FileStart,FileEnd;
+			int RetValue,FileStart,FileEnd;
 
 			MQAPI.MQCommonData.PushReceiveData message = new MQAPI.MQCommonData.PushReceiveData();
 
 			//取出报文的接收方Id
 			int RecIdBeg = "<receiver_id>".Length;
-			HeadCode=msgContent.IndexOf("<receiver_id>");
-			FileStart = HeadCode;
-			HeadCode=msgContent.IndexOf("</receiver_id>");
-			FileEnd = HeadCode;
+			FileStart = msgContent.IndexOf("<receiver_id>");
+			FileEnd = msgContent.IndexOf("</receiver_id>");
 			if(FileStart < 0 || FileEnd < 0)
 			{
 				ReceiveLog.Log(SysPos.receive, "文件内容格式非法！","-7601");
@@ -1275,10 +1267,8 @@ namespace Selretor.UI.FileFolderSendReceive
 
 			//取出报文的内容 - 主体容器		
 			int BodyBeg = "<dxp_data>".Length;			
-			HeadCode = msgContent.IndexOf("<dxp_data>");
-			FileStart = HeadCode;
-			HeadCode = msgContent.IndexOf("</dxp_data>");
-			FileEnd =HeadCode;
+			FileStart = msgContent.IndexOf("<dxp_data>");
+			FileEnd = msgContent.IndexOf("</dxp_data>");
 
 			// Zero or negative length means an empty body or misplaced tags, and is handled as an
 			// illegal format.
@@ -2144,7 +2134,6 @@ namespace Selretor.UI.FileFolderSendReceive
 				{
 					try 
 					{
-						RetValue = 0;
 						RetValue=SpSecureAPI.SignData(verifySignString, out SignData);
 						if(RetValue == 0)
 						{

@@ -380,8 +380,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				return;
 			}
 
-            String strAllMsgTypes = ph.MsgTypes;
-			String[] subdirs = strAllMsgTypes.Split(CommonFunc.CommaSplit.ToCharArray());
+			String[] subdirs = ph.MsgTypes.Split(CommonFunc.CommaSplit.ToCharArray());
 			int pri = 0;
 			foreach (String subdir in subdirs)
 			{
@@ -812,8 +811,7 @@ namespace Selretor.UI.FileFolderSendReceive
 	
 				try
 				{
-					object[] objRes = new object[2];
-					objRes = (object[])MsgCheck.DealBiz(strCheck,"CheckXML",data,"",null,null);
+					object[] objRes = (object[])MsgCheck.DealBiz(strCheck,"CheckXML",data,"",null,null);
 					// Format check passes only when the first result element is "1"; the second
 					// element is logged as the reason.
 					if (objRes[0].ToString() != "1")
@@ -875,11 +873,10 @@ namespace Selretor.UI.FileFolderSendReceive
             }
                 
 			String[] strRecIds = new String[11];
-			String fileDir = fileName;
 			// The receiver is looked up first by type plus file extension, both lower-cased: type
 			// "TypeA" and "x.XML" give the key "typeaxml". It falls back to the type's ReceiveId.
 			// With neither set, receiver_id stays an array of 11 null entries.
-			String[] fileDirStrip = fileDir.Split('.');
+			String[] fileDirStrip = fileName.Split('.');
 			String fileType = fileDirStrip[fileDirStrip.Length-1];
             String strProReceiveId = PropHelper.GetInstance().GetProperty(msgType.ToLower() + fileType.ToLower());
             if (strProReceiveId == string.Empty)
@@ -1137,8 +1134,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				String strCheck = checkKindNum.ToString();
 				try
 				{
-					object[] objRes = new object[2];
-					objRes = (object[])MsgCheck.DealBiz(strCheck,"CheckXML",data,"",null,null);
+					object[] objRes = (object[])MsgCheck.DealBiz(strCheck,"CheckXML",data,"",null,null);
 					if (objRes[0].ToString() != "1")
 					{
 						SendLog.Log(SysPos.send, "文件格式非法" + fileFullName +" ret = " + objRes[1].ToString() ,"-7105");
@@ -1187,8 +1183,7 @@ namespace Selretor.UI.FileFolderSendReceive
 				mqDataHead.sender_id = ph.SendId;		
 			}
 			String[] strRecIds = new String[11];
-			String fileDir = fileName;
-			String[] fileDirStrip = fileDir.Split('.');
+			String[] fileDirStrip = fileName.Split('.');
 			String fileType = fileDirStrip[fileDirStrip.Length-1];
 			String strProReceiveId = PropHelper.GetInstance().GetProperty(msgType.ToLower() + fileType.ToLower());
 			if (strProReceiveId == string.Empty)
