@@ -14,11 +14,11 @@ namespace Selretor.Framework
 		/// </summary>
 		public static Product Create(int type)
 		{
-			if(type == 0)
+			if(type == (int)ConfigInfo.EnumMachineType.IcCard)
 			{
 				return new SpSecureAPI();
 			}
-			if(type == 1)
+			if(type == (int)ConfigInfo.EnumMachineType.EncryptMachine)
 			{
 				return new CipherApi();
 			}

@@ -775,13 +775,13 @@ namespace Selretor.UI.FileFolderSendReceive
 			SearchTimer.Interval = Convert.ToInt32(ph.ReceiveSearchMin*CommonFunc.TimerIntervalBase);
 
 			//加载工具类
-			if (ph.MachineType==1)
+			if (ph.MachineType==(int)ConfigInfo.EnumMachineType.EncryptMachine)
 			{
-				Tool = Factory.Create(1);
+				Tool = Factory.Create((int)ConfigInfo.EnumMachineType.EncryptMachine);
 			}
 			else
 			{
-				Tool = Factory.Create(0);
+				Tool = Factory.Create((int)ConfigInfo.EnumMachineType.IcCard);
 			}
 
 			//初始化日志对象，如果日志路径不存在则采用默认路径
@@ -790,7 +790,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			//删除以前的超期日志
 			DateTime tempDt = System.DateTime.Now;
 			tempDt = tempDt.AddDays(ConfigInfo.DefaultSaveLogs);
-			string deleteMaxData = tempDt.ToString("yyyy-MM-dd");
+			string deleteMaxData = tempDt.ToString(CommonFunc.DateMat);
 
 			//获得以前遗留的日志文件信息
 			string[] oldLogFiles = System.IO.Directory.GetFiles(ph.LogDir + ThisType + "/");
@@ -892,7 +892,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			//测试Tomcat状态
 		    ReturnInt=TestServiceStatus();
 			// Same stop sequence as EndService, but a failed kill here shows a warning box.
-			if(ReturnInt==0)
+			if(ReturnInt==CommonFunc.RetRight)
 			{
 				CloseReturn=CloseService();
 			}
@@ -1107,7 +1107,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			for(;ic<50;ic++)
 			{
 				System.Threading.Thread.Sleep(1000);
-				if(ic%10==0&&TestServiceStatus()==0)
+				if(ic%10==0&&TestServiceStatus()==CommonFunc.RetRight)
 				{
 					this.ServiceStartProcess.Value = 100;
 					break;
@@ -1276,11 +1276,11 @@ namespace Selretor.UI.FileFolderSendReceive
 			{
 				message.dxp_data = msgContent.Substring(FileStart+BodyBeg, FileEnd-FileStart-BodyBeg).Replace("\n","\r\n");
 				//文件解密
-				if(ph.DecryptType == 1)
+				if(ph.DecryptType == (int)ConfigInfo.EnumDecryptType.Yes)
 				{
 					string tempDecryptStr = string.Empty;
 					RetValue = Selretor.Framework.Encrypt.UserDecrypt( message.dxp_data,out tempDecryptStr);
-					if(RetValue == 0)
+					if(RetValue == (int)CommonFunc.EnumEncryptRetVal.AGTRET_EFFECTIVE)
 					{
 						message.dxp_data = tempDecryptStr.Replace("\n","\r\n");
 					}
@@ -1360,15 +1360,15 @@ namespace Selretor.UI.FileFolderSendReceive
 			// Maps the FileCode setting to a code page: 1 is UTF-7 (65000), 2 is UTF-8 (65001), 3
 			// is UTF-16 little-endian (1200), and anything else is 936. The public-message branch
 			// below always writes with 936.
-			if(FileCode == 1)
+			if(FileCode == (int)ConfigInfo.EnumFileCode.UTF7)
 			{
 				Code = 65000;
 			}
-			else if(FileCode == 2)
+			else if(FileCode == (int)ConfigInfo.EnumFileCode.UTF8)
 			{
 				Code = 65001;
 			}
-			else if(FileCode == 3)
+			else if(FileCode == (int)ConfigInfo.EnumFileCode.UTF16LE)
 			{
 				Code = 1200;
 			}
@@ -1421,7 +1421,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			// ReceiveType 0 uses the receiver directory and the date directory, 1 the receiver
 			// directory only, 2 the date directory only, and any other value puts files directly
 			// in the save folder.
-			if(ph.ReceiveType == 0 || ph.ReceiveType == 1)
+			if(ph.ReceiveType == (int)ConfigInfo.EnumReceiveType.BothTimeSubId || ph.ReceiveType == (int)ConfigInfo.EnumReceiveType.SubId)
 			{
 				if(RecId.Length ==  ConfigConstants.AppIdLen)
 				{
@@ -1436,7 +1436,7 @@ namespace Selretor.UI.FileFolderSendReceive
 
 				
 			}
-			if(ph.ReceiveType == 0 || ph.ReceiveType == 2)
+			if(ph.ReceiveType == (int)ConfigInfo.EnumReceiveType.BothTimeSubId || ph.ReceiveType == (int)ConfigInfo.EnumReceiveType.Time)
 			{
 				DateDir = System.DateTime.Now.ToString("yyyyMMdd")+"/";
 			}
@@ -1483,7 +1483,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 			
 			//根据配置确定是否是 发送者编号 + 文件名 的形式
-			if(ph.ReceiveFileName == 0)
+			if(ph.ReceiveFileName == (int)ConfigInfo.EnumReceiveFileName.HaveSendId)
 			{
 				// For example, sender "S01" and file "a.xml" are saved as "S01-a.xml".
 				fileName = sendId + "-" + fileName;
@@ -1650,7 +1650,7 @@ namespace Selretor.UI.FileFolderSendReceive
 					// any other err_no shuts the local service down and fails.
 					if(childObj.Name=="err_no"&&childObj.InnerText=="0")
 					{
-						ReturnInt = 0;
+						ReturnInt = CommonFunc.RetRight;
 						return ReturnInt;
 					}
 					else if(childObj.Name == "err_no" && childObj.InnerText !="0")
@@ -1693,7 +1693,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			//测试Tomcat状态
 			ReturnInt=TestServiceStatus();
 			// If the local service does not answer, CloseReturn stays 0 and no process is killed.
-			if(ReturnInt==0)
+			if(ReturnInt==CommonFunc.RetRight)
 			{
 				CloseReturn=CloseService();
 			}
@@ -2126,7 +2126,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			//签名子串
 			fetchRequest.sign_type=ph.SignType.ToString();
 			byte[] SignData = null;
-			if(ph.SignType == 1)
+			if(ph.SignType == (int)ConfigInfo.EnumSignType.Yes)
 			{
 				// Signing and verification share CommonFunc.SignSemaphore, so only one sign or
 				// verify call runs at a time.
@@ -2193,7 +2193,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 
 			//进行返回报文的验证签名
-			if(ph.VerifySignFlag==1)
+			if(ph.VerifySignFlag==(int)ConfigInfo.EnumVerifySignFlag.Yes)
 			{
 				string verifySignatureString= String.Empty;
 				foreach(DXP_FetchInfo  fetchInfo in fetchResponse.dxp_fetch)
@@ -2282,7 +2282,7 @@ namespace Selretor.UI.FileFolderSendReceive
 
 			byte[] SignData = null;
 			//sign
-			if(ph.SignType == 1)
+			if(ph.SignType == (int)ConfigInfo.EnumSignType.Yes)
 			{
 				lock (CommonFunc.SignSemaphore)
 				{

@@ -128,7 +128,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			String[] filesSend;
 			DateTime dt = DateTime.Now;
 			dt = dt.AddDays(ConfigInfo.DefaultSaveLogs);
-			d = dt.ToString("yyyy-MM-dd");
+			d = dt.ToString(CommonFunc.DateMat);
 			filesSend = System.IO.Directory.GetFiles(base.ph.LogDir+base.ThisType+"/");
 			foreach (String file in filesSend)
 			{
@@ -258,7 +258,7 @@ namespace Selretor.UI.FileFolderSendReceive
             string msg = string.Empty;
 
 			// Refuses to restart while the table still holds entries from the previous run.
-			if (FileHt.ValueCount(9) != 0)	//哈希表中还有要处理的文件
+			if (FileHt.ValueCount((int)CommonFunc.EnumStatus.e_comprocessing) != 0)	//哈希表中还有要处理的文件
 			{
 				MessageBox.Show("正在处理停止之前文件，请稍候再点击！");
 				return CommonFunc.RetWrong;
@@ -350,7 +350,7 @@ namespace Selretor.UI.FileFolderSendReceive
 					// are keyed as path + "." + subfolder type at their configured priority.
 					// MultiThreadSendFile splits the key at the last ".", so a type name must not
 					// contain ".".
-					isNew = FileHt.Insert(file+"."+base.ThisType,0);
+					isNew = FileHt.Insert(file+this.FileInHtTypeSplit+base.ThisType,0);
 				}
 				// The list and counters grow only when Insert returns true.
 				if (isNew == true)
@@ -736,19 +736,19 @@ namespace Selretor.UI.FileFolderSendReceive
 			// gives 65001; 3 gives 1200. Any other value keeps 936.
 			int intFileCodePage = 936;
 			int nCode = CommonFunc.String2Int(PropHelper.GetInstance().GetProperty(msgType + ConfigConstants.FileCode));
-			if ((nCode == CommonFunc.String2NumErro) ||(nCode == 0))
+			if ((nCode == CommonFunc.String2NumErro) ||(nCode == (int)ConfigInfo.EnumFileCode.GB2312))
 			{
 				intFileCodePage = 936;	
 			}
-			else if (nCode == 1)
+			else if (nCode == (int)ConfigInfo.EnumFileCode.UTF7)
 			{
 				intFileCodePage = 65000;
 			}
-			else if (nCode == 2)
+			else if (nCode == (int)ConfigInfo.EnumFileCode.UTF8)
 			{
 				intFileCodePage = 65001;
 			}
-            else if (nCode == 3)
+            else if (nCode == (int)ConfigInfo.EnumFileCode.UTF16LE)
             {
                 intFileCodePage = 1200;
             }
@@ -1192,7 +1192,7 @@ namespace Selretor.UI.FileFolderSendReceive
 			}
 			if (strProReceiveId != string.Empty)
 			{
-				strRecIds = strProReceiveId.Split(',');
+				strRecIds = strProReceiveId.Split(ConfigConstants.ChooseSplit);
 			}
 			
 			mqDataHead.receiver_id	= strRecIds;
